@@ -1,0 +1,139 @@
+using System.Linq;
+using Android.App;
+using Android.Content;
+using Android.Content.PM;
+using Android.OS;
+using Android.Widget;
+using AndroidX.Core.Content;
+using AppCore.Droid;
+using PerpetualEngine;
+using Resource = AppCore.Droid.Resource;
+using AndroidNotification = Android.App.Notification;
+
+namespace AppCore {
+	/// <summary>
+	/// Shows system notifications keyed by message text; the same text reuses the id of the active
+	/// notification instead of stacking a duplicate.
+	/// </summary>
+	public static class Notification {
+		static int nextId = 0;
+		public static void Schedule(string msg, bool replaceExisting = true, string deepLink = null) {
+			var context = SharedApp.Context;
+			var appInfo = context.PackageManager.GetApplicationInfo(context.PackageName, PackageInfoFlags.MetaData);
+
+			var notification = new AndroidNotification.Builder(context);
+			notification.SetContentText(msg);
+			notification.SetSmallIcon(Resource.Drawable.crop_notification);
+
+			var style = new AndroidNotification.BigTextStyle();
+			style.BigText(msg);
+			notification.SetStyle(style);
+
+			notification.SetColor(ContextCompat.GetColor(context, Resource.Color.maincolor));
+			notification.SetCategory(AndroidNotification.CategoryEvent);
+
+			// Below API 24 the app name is set as the title explicitly; newer versions show it in
+			// the header.
+			if ((int)Build.VERSION.SdkInt < 24) {
+				notification.SetContentTitle(appInfo.NonLocalizedLabel);
+			}
+			// From API 26 sound and vibration come from the "standard" channel created in Init, so
+			// Init must run before the first Schedule.
+			if ((int)Build.VERSION.SdkInt >= 26) {
+				notification.SetChannelId("standard");
+			} else if ((int)Build.VERSION.SdkInt >= 23) {
+				notification.SetDefaults((NotificationDefaults)~0);
+			} else {
+				notification.SetDefaults(NotificationDefaults.Lights);
+			}
+			// A notification updated under the same id does not sound again.
+			notification.SetOnlyAlertOnce(true);
+			var id = 0;
+			var showToast = true;
+
+			// Active notifications can only be queried from API 23; below that every call posts a
+			// new notification.
+			if ((int)Build.VERSION.SdkInt >= 23) {
+				var previousNotifications = NotificationManager.FromContext(SharedApp.Context).GetActiveNotifications();
+
+				// Matching is by the exact text stored in the notification extras, so two calls
+				// with equal msg map to one notification.
+				var alreadyPresent = previousNotifications.FirstOrDefault(n => n.Notification.Extras.GetString(AndroidNotification.ExtraText) == msg) != null;
+
+				if (alreadyPresent) {
+					// With replaceExisting false an identical message is dropped entirely, without
+					// a toast.
+					if (!replaceExisting) {
+						return;
+					}
+
+					id = previousNotifications.FirstOrDefault(n => n.Notification.Extras.GetString(AndroidNotification.ExtraText) == msg).Id;
+				} else {
+					id = ++nextId;
+					if ((int)Build.VERSION.SdkInt >= 26) {
+						// On API 26+ a new notification alerts through its high-importance
+						// channel, so the toast is shown only for updates.
+						showToast = false;
+					}
+				}
+			} else {
+				id = ++nextId;
+			}
+
+			if (deepLink != null) {
+				AddDeepLinkToPlannedDocumentation(notification, deepLink);
+			}
+
+			if (showToast) {
+				Toast.MakeText(SharedApp.Context, msg, ToastLength.Short).Show();
+			}
+
+
+			// Notifying with an existing id replaces that notification in place.
+			NotificationManager.FromContext(SharedApp.Context).Notify(id, notification.Build());
+		}
+
+		public static void Init() {
+			if ((int)Build.VERSION.SdkInt >= 26) {
+				var standardChannel = new NotificationChannel("standard", Translate.Notification, NotificationImportance.High);
+				NotificationManager.FromContext(SharedApp.Context).CreateNotificationChannel(standardChannel);
+			}
+		}
+
+		public static void ClearAll() {
+			NotificationManager.FromContext(SharedApp.Context).CancelAll();
+		}
+
+		/// <summary>
+		/// Has no effect below API 23, since active notifications cannot be read there.
+		/// </summary>
+		public static void Clear(string msg) {
+			if ((int)Build.VERSION.SdkInt >= 23) {
+				var manager = NotificationManager.FromContext(SharedApp.Context);
+				var previousNotifications = manager.GetActiveNotifications();
+
+				var notificationsToDelete = previousNotifications.Where(n => n.Notification.Extras.GetString(AndroidNotification.ExtraText) == msg);
+
+				notificationsToDelete.ForEach(n => manager.Cancel(n.Id));
+			}
+		}
+
+		static void AddDeepLinkToPlannedDocumentation(AndroidNotification.Builder notification, string deepLink) {
+			// Without a current activity there is no target for the intent, so the notification
+			// gets no tap action.
+			if (SharedApp.CurrentActivity == null) {
+				return;
+			}
+
+			// API 31+ requires an explicit mutability flag on pending intents.
+			var flags = (int)Build.VERSION.SdkInt >= 31 ? PendingIntentFlags.Immutable | PendingIntentFlags.OneShot : PendingIntentFlags.OneShot;
+
+			var intent = new Intent(SharedApp.Context, SharedApp.CurrentActivity.GetType());
+			// The deep link travels as the "Open" extra for the activity to read when it starts.
+			intent.PutExtra("Open", deepLink);
+			// Request code 0 is shared, so a later deep link can replace the intent held by an
+			// earlier pending one.
+			notification.SetContentIntent(PendingIntent.GetActivity(SharedApp.Context, 0, intent, flags));
+		}
+	}
+}
