@@ -7,6 +7,7 @@ namespace BraroNia.Network
         /// </summary>
         Uploaded = 1,
         Downloaded = 2,
-        Removed = 3
+        Removed = 3,
+        Synchronized = Downloaded
     }
 }
