@@ -45,7 +45,7 @@ namespace ManagementBase
         public static string URL ()
         {
             return DispatcherType == Option.staging ?
-                "https://dispatcher-staging.example/dispatcher-webapp/" :
+                (System.Environment.GetEnvironmentVariable("STAGING_DISPATCHER_URL") ?? "https://dispatcher-staging.example/dispatcher-webapp/") :
                 "https://dispatcher.example/dispatcher-webapp/";
         }
     }

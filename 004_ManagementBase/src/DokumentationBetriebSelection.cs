@@ -40,7 +40,7 @@ namespace ManagementBase
         /// summary shown.
         /// </summary>
         private DokumentationBetriebSelection(List<SelectableItem> items)
-            : base(items.Count() > 1 ? Translate.Betriebe : Translate.Betrieb, items, createIfEmpty: true)
+            : base(items.Count() > 1 ? Translate.Betriebe : Translate.Betrieb, items, autoSummary: true)
         {
             if (items.Count() > 1) {
                 LongSummary = true;

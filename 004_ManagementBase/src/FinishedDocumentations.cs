@@ -48,14 +48,14 @@ namespace ManagementBase
         public IPublishableItem NextItemToSend => FindOldestUnsentItem();
 
         /// <summary>
-        /// Only unsent items are candidates; the second OrderBy replaces the first, so the result
-        /// is ordered by last failed publishing time, oldest first. The parameter is not used.
+        /// Only unsent items are candidates, items with problems first, then by last failed
+        /// publishing time, oldest first. The parameter is not used.
         /// </summary>
         IPublishableItem FindOldestUnsentItem(bool returnProblematicalItems = false) {
             return Reverse()
                 .Where(i => !i.IsPublished)
                 .OrderBy(i => !i.ProblemsDuringPublishing)
-                .OrderBy(i => i.LastFaildPublishing)
+                .ThenBy(i => i.LastFaildPublishing)
                 .FirstOrDefault();
         }
 

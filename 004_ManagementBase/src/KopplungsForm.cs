@@ -78,7 +78,7 @@ namespace ManagementBase
 
 			// Receives operation state changes until initialization completes or the back button
 			// is tapped. Both of those unregister by this form.
-			MessageBus.Register(new OperationStateChangedConfig().Execute<Operation>(UpdateState));
+			MessageBus.Register(new OperationStateChangedConfig().Execute(UpdateState));
 		}
 
 		private void InitComplete()

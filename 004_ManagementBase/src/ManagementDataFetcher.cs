@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using PerpetualEngine;
 using BraroNia.Network;
+using ManagementBase.Data;
 
 namespace ManagementBase
 {

@@ -12,6 +12,7 @@ namespace ManagementBase
         None = 0,
         GoingToStart = 1,
         Finished = 2,
-        Error = 4
+        Error = 4,
+        Finished_Error = Finished | Error
     }
 }

@@ -130,8 +130,8 @@ namespace ManagementBase
 
 		async static Task<Pairing> SetupPairing(int tan, string channel) {
 			var client = CreatePairingClient(channel);
-			Pairing pairing = await client.RequestPairingAsync(tan);
-			await client.CommitPairingAsync(tan);
+			Pairing pairing = await client.RequestPairingAsync(tan, false);
+			await client.CommitPairingAsync(tan, false);
 			return pairing;
 		}
 

@@ -6,7 +6,7 @@ using PerpetualEngine.Storage;
 namespace ManagementBase {
 	[Serializable]
 	public class PublishableArbeitstag : IPublishableItem, IIdentifiable {
-		private Data.Arbeitstag arbeitstag;
+		[JsonProperty] private Data.Arbeitstag arbeitstag;
 		public string Id { get; set;  }
 		public string ContentType { get; set; }
 		/// <summary>

@@ -30,6 +30,28 @@ namespace ManagementBase
 		ActionItem workStart;
 		ActionItem workBreak;
 
+		public ZeiterfassungsForm() : base(Translate.Zeiterfassung)
+		{
+			arbeitszeitController = new ArbeitszeitViewModel();
+			beginLabel = new LabelItem(Translate.Beginn);
+			pausenLabel = new LabelItem(Translate.Pausen, true);
+			space1 = new HeadlineItem("");
+			bruttoLabel = new LabelItem(Translate.BruttoBisher);
+			nettoLabel = new LabelItem(Translate.NettoBisher);
+			space2 = new HeadlineItem("");
+			tagesNotiz = new TextItem(Translate.Tagesnotiz, true);
+			timer = SimpleTimer.Create();
+			workStart = new ActionItem(Translate.Start, WorkStartTapped) { Icon = AppIcon.work_start_B };
+			workBreak = new ActionItem(Translate.Pausen, WorkBreakTapped) { Icon = AppIcon.work_break_B };
+			workEnd = new ActionItem(Translate.ArbeitstagBeenden, WorkEndTapped) { Icon = AppIcon.work_end_B };
+			FormActionItems.Add(workStart);
+			FormActionItems.Add(workBreak);
+			FormActionItems.Add(workEnd);
+			Show += NextSecond;
+			Hide += timer.Clear;
+			Init();
+		}
+
 		void Init()
 		{
 			arbeitszeitController.OnStateChanged += StateChanged;

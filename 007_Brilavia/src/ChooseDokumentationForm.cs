@@ -2,6 +2,7 @@ using AppCore.InputForm;
 using ManagementBase;
 using ManagementBase.Data;
 using Brilavia.Data;
+using Betrieb = Brilavia.Data.Betrieb;
 using System;
 using System.Collections.Generic;
 using System.Linq;

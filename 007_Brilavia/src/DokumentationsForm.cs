@@ -1,14 +1,12 @@
 using System;
 using System.Collections.Generic;
 using AppCore.InputForm;
-using AppCore.Screens;
 using Brilavia.Data;
 using ManagementBase;
 using ManagementBase.Data;
 using static AppCore.SharedApp;
 using System.Linq;
-using static ManagementBase.DataController;
-using ManagementBase.Rinder;
+using Betrieb = Brilavia.Data.Betrieb;
 
 namespace Brilavia
 {
@@ -224,7 +222,7 @@ namespace Brilavia
         /// </summary>
         protected static bool SelectionDataIsValid<T>(SingleSelectionItem item) => !(item.CurrentSelection?.Data is null || !(item.CurrentSelection.Data is T));
 
-        protected bool ShowError(string errorMessage) { Screen.ShowAlertMessage("Fehler", errorMessage); return false; }
+        protected bool ShowError(string errorMessage) { SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage); return false; }
 
         protected bool ValidateSelectionData<T>(SingleSelectionItem item, string errorMessage)
         {
@@ -240,7 +238,7 @@ namespace Brilavia
         {
 			if (string.IsNullOrEmpty(item.Value))
 			{
-				Screen.ShowAlertMessage("Fehler", errorMessage);
+				SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage);
 				return false;
 			}
 			return true;
@@ -251,7 +249,7 @@ namespace Brilavia
         {
 			if (!SelectionDataIsValid<BezCodeset>(item))
 			{
-				Screen.ShowAlertMessage("Fehler", errorMessage);
+				SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage);
 				return false;
 			}
 			return true;

@@ -54,7 +54,7 @@ namespace Brilavia
 			}
 		}
 
-        protected override TierDokumentationBase CreateDokumentation()
+        protected override ManagementBase.Data.TierDokumentationBase CreateDokumentation()
         {
 			var doku = new TierGewDokumentation();
 

@@ -20,11 +20,11 @@ namespace Brilavia
             List<HighcharsTimeSeries> data = new List<HighcharsTimeSeries>()
             {
                 new HighcharsTimeSeries("Milch", 0xA4BE6C, mlp.Where(m => m.MilchMenge != null && m.Datum != null)
-                    .Select(m => new DateDoubleItem(m.Datum.Value, m.MilchMenge.Value)).ToList()),
+                    .Select(m => new DateDoubleItem(m.Datum.Value, (double)m.MilchMenge.Value)).ToList()),
                 new HighcharsTimeSeries("Fett (*10)", 0xC6A81B, mlp.Where(m => m.FettPro != null && m.Datum != null)
-                    .Select(m => new DateDoubleItem(m.Datum.Value, 10.0 * m.FettPro.Value)).ToList()),
+                    .Select(m => new DateDoubleItem(m.Datum.Value, 10.0 * (double)m.FettPro.Value)).ToList()),
                 new HighcharsTimeSeries("Eiweiß (*10)", 0xE27036, mlp.Where(m => m.EiwPro != null && m.Datum != null)
-                    .Select(m => new DateDoubleItem(m.Datum.Value, 10.0 * m.EiwPro.Value)).ToList()),
+                    .Select(m => new DateDoubleItem(m.Datum.Value, 10.0 * (double)m.EiwPro.Value)).ToList()),
                 new HighcharsTimeSeries("Zellen (/10)", 0x81A4BC, mlp.Where(m => m.Zellen != null && m.Datum != null)
                     .Select(m => new DateDoubleItem(m.Datum.Value, 0.1 * m.Zellen.Value)).ToList()),
                 new HighcharsTimeSeries("Harnstoff (/10)", 0x109999, mlp.Where(m => m.Harnstoff != null && m.Datum != null)

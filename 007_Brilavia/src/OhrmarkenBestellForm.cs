@@ -41,7 +41,7 @@ namespace Brilavia
             anzahl.Select(data.Anzahl);
             // A reason id of 0 means none was stored, so the selection is left empty.
             if (data.Id_Bez_BestellGrund != 0)
-                grund.Select(data.Id_Bez_BestellGrund);
+                SetBezeichner(grund, data.Id_Bez_BestellGrund);
         }
 
         protected override TierDokumentationBase CreateDokumentation()

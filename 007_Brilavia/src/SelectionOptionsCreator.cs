@@ -4,6 +4,7 @@ using AppCore.InputForm;
 using ManagementBase;
 using ManagementBase.Data;
 using Brilavia.Data;
+using Betrieb = Brilavia.Data.Betrieb;
 
 namespace Brilavia
 {

@@ -47,7 +47,7 @@ namespace Brilavia
             base.Enter();
             // Both translation tables are set to German before any form is built, because the
             // forms below read their captions on construction.
-            Translate.Initialize("de");
+            AppCore.Translate.Initialize("de");
             ManagementBase.Translate.Initialize ("de");
 
             Screen.Menu.Add(new MenuHeadlineItem ());

@@ -4,10 +4,10 @@ using System.Collections.Generic;
 using System.Linq;
 
 
-using TierListeForm;
+using static Brilavia.TierListeForm;
 using AppCore.InputForm;
 using ManagementBase;
-using KarteikarteForm;
+using static Brilavia.KarteikarteForm;
 using Newtonsoft.Json;
 using Brilavia.Data;
 

@@ -33,7 +33,7 @@ namespace Brilavia
 
             if (abst.V_Name != null || abst.V_Lom != null)
             {
-                Add(new ElternForm("Vater", abst.V_Name, abst.V_Lom, abst.VV_Name, abst.MV_Name));
+                Add(new ElternForm("Vater", abst.V_Name, abst.V_Lom, abst.VV_Name, abst.VM_Name));
             }
             if (abst.M_Name != null || abst.M_Lom != null)
             {

@@ -41,7 +41,7 @@ namespace Brilavia
             if (bu.Id_Bez_TuErg != 0) SetBezeichner(ergebnis, bu.Id_Bez_TuErg);
             if (bu.TrWoche != null) this.woche.Value = bu.TrWoche.Value;
             // Only the true value is set, because a new form starts with the checkbox unchecked.
-            if(bu.Verkalbt) this.verkalbt.Data = (object)true;
+            if(bu.Verkalbt) this.verkalbt.Selected = true;
 
             // The null check on techniker means that item may be absent after
             // AddTechnikerAndKommentar.

@@ -70,7 +70,7 @@ namespace Brilavia
         {
             var dok = new Data.TierUmsetzDokumentation();
             SetBaseDataValidated(dok);
-            dok.Zeitpunkt = dok.Zeitpunkt = datum.Value;
+            dok.Zeitpunkt = dok.Umsetz_Datum = datum.Value;
 
             dok.Umsetz_Id_Bez_Fg = BezeichnerIdOrDefault(futtergruppe);
             dok.Umsetz_Id_Bez_Hg = BezeichnerIdOrDefault(haltungsgruppe);

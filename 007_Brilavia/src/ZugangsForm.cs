@@ -90,7 +90,7 @@ namespace Brilavia
          /// The arrival type falls back to 0 when nothing is picked, while supplier and sex fall
          /// back to their defaults.
          /// </summary>
-         protected override TierDokumentationBase CreateDokumentation()
+         protected override ManagementBase.Data.TierDokumentationBase CreateDokumentation()
          {
             TierZugangDokumentation doc = new TierZugangDokumentation();
             SetBaseDataValidated(doc);

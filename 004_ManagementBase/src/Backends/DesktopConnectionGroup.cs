@@ -35,7 +35,7 @@ namespace ManagementBase.Backends
             // carries over.
             if (drehscheiben != null)
             {
-                DispatcherURL.DispatcherType = drehscheiben.Selected ? DispatcherURL.Option.test : DispatcherURL.Option.productive;
+                DispatcherURL.DispatcherType = drehscheiben.Selected ? DispatcherURL.Option.staging : DispatcherURL.Option.productive;
             }
             else
             {

@@ -6,8 +6,6 @@ using AppCore;
 using AppCore.Droid;
 using AppCore.InputForm;
 using Android.Content;
-using ManagementBase.Protocol;
-using BraroNia.Common;
 using Debugger = Android.OS.Debug;
 
 namespace ManagementBase.Droid
