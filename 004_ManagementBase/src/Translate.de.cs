@@ -13,7 +13,7 @@ namespace ManagementBase
             AktualisierungErfolgreich = "Aktualisierung erfolgreich";
             AktualisierungFehlgeschlagen = "Aktualisierung fehlgeschlagen";
             Anmelden = "Anmelden";
-            Anmeldung365FarmNet = "Anmeldung bei 365FarmNet";
+            Anmeldung365FarmNet = "Anmeldung beim Onlineportal";
             AnmeldungStarten = "Anmeldung starten";
             AnzahlLetzterBuchungen = "Anzahl letzter Buchungen";
             ArbeitstagBeenden = "Arbeitstag beenden";
@@ -136,7 +136,7 @@ namespace ManagementBase
             Tagesnotiz = "Tagesnotiz";
             TAN = "TAN";
             Teilen = "Teilen";
-            ThreeSixtyFiveFarmNet = "365FarmNet";
+            ThreeSixtyFiveFarmNet = "Onlineportal";
             Unbekannt = "Unbekannt";
             URL = "URL";
             Version = "Version";
@@ -153,7 +153,7 @@ namespace ManagementBase
             SynchronisierungLäuft = "Synchronisierung läuft …";
             FehlerBeiDerSynchronisation = "Fehler bei der Synchronisation";
             DemoModus = "Demo-Modus";
-            FarmNetHowTo = "Melden Sie sich mit Ihren 365FarmNet-Zugangsdaten an. Das Telefon muss dabei online sein.";
+            FarmNetHowTo = "Melden Sie sich mit Ihren Zugangsdaten des Onlineportals an. Das Telefon muss dabei online sein.";
             OpenSourceLicenses = "Open-Source-Lizenzen";
             GoogleMapsLicenses = "Google-Maps-Lizenzen";
             CouldNotLoadLicenses = "Die Lizenzen konnten nicht geladen werden.";
