@@ -222,7 +222,7 @@ namespace Brilavia
         /// </summary>
         protected static bool SelectionDataIsValid<T>(SingleSelectionItem item) => !(item.CurrentSelection?.Data is null || !(item.CurrentSelection.Data is T));
 
-        protected bool ShowError(string errorMessage) { SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage); return false; }
+        protected bool ShowError(string errorMessage) { AppCore.SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage); return false; }
 
         protected bool ValidateSelectionData<T>(SingleSelectionItem item, string errorMessage)
         {
@@ -238,7 +238,7 @@ namespace Brilavia
         {
 			if (string.IsNullOrEmpty(item.Value))
 			{
-				SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage);
+				AppCore.SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage);
 				return false;
 			}
 			return true;
@@ -249,7 +249,7 @@ namespace Brilavia
         {
 			if (!SelectionDataIsValid<BezCodeset>(item))
 			{
-				SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage);
+				AppCore.SharedApp.Screen.ShowAlertMessage("Fehler", errorMessage);
 				return false;
 			}
 			return true;
