@@ -13,7 +13,7 @@ namespace AppCore
 		/// Without a color, a teal outline and an almost transparent white fill are used. A given
 		/// RGB color gets an opaque stroke and a fill at alpha 127, about half.
 		/// </summary>
-		public static PolygonOptions ToAndroid(this Polygon polygon, int? color = null)
+		public static PolygonOptions ToAndroid(this Geo.Polygon polygon, int? color = null)
 		{
 			Android.Graphics.Color strokeColor = new Android.Graphics.Color(26, 161, 167);
 			Android.Graphics.Color fillColor = new Android.Graphics.Color(255, 255, 255, 20);

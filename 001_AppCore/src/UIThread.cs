@@ -27,7 +27,7 @@ namespace AppCore
 		/// </summary>
 		public static async Task Run(Func<Task> asyncAction)
 		{
-			await StacktraceObservingRun(asyncAction, Environment.StackTrace);
+			await StacktraceObservingRun(asyncAction, System.Environment.StackTrace);
 		}
 
 		private static async Task StacktraceObservingRun(Func<Task> asyncAction, string stacktrace)

@@ -22,7 +22,7 @@ namespace AppCore.Droid
                 .SetMessage(message)
                 .SetPositiveButton(positiveButton, (sender, args) =>
                 {
-                    Confirm();
+                    base.Confirm();
                 });
 
             // A null negative label gives a single-button dialog.
@@ -41,20 +41,20 @@ namespace AppCore.Droid
 
         public override void Cancel()
         {
-            dialog.Cancel();
+            dialog?.Cancel();
             base.Cancel();
         }
 
         public override void Confirm()
         {
             // Clicking the positive button fires its handler, which calls Confirm again.
-            dialog.GetButton((int)DialogButtonType.Positive).PerformClick();
+            dialog?.GetButton((int)DialogButtonType.Positive).PerformClick();
             base.Confirm();
         }
 
         public override void Deny()
         {
-            dialog.Dismiss();
+            dialog?.Dismiss();
             base.Deny();
         }
     }

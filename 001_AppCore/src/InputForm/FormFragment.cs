@@ -284,6 +284,8 @@ namespace AppCore.InputForm
 
 			if (mainAction == null)
 				mainAction = Activity.FindViewById<ToolbarButton>(AppCore.Droid.Resource.Id.mainFormAction);
+			if (mainAction == null)
+				return;
 
 			if (formAction == null)
 			{

@@ -3,7 +3,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Android.Webkit;
-using Xamarin.Forms;
 using AndroidResource = AppCore.Droid.Resource;
 
 namespace AppCore.InputForm
@@ -19,6 +18,43 @@ namespace AppCore.InputForm
 		public HtmlBaseItem(bool userInteractionEnabled) : base("html")
 		{
 			this.userInteractionEnabled = userInteractionEnabled;
+		}
+
+		protected class HtmlBaseViewConnector : FormItem.ViewConnector
+		{
+			protected WebView view;
+			protected HtmlBaseItem item;
+			protected Android.App.Activity activity;
+
+			public HtmlBaseViewConnector(WebView view, Android.App.Activity activity)
+			{
+				this.view = view;
+				this.activity = activity;
+			}
+
+			protected override void Attach(FormItem target)
+			{
+				item = target as HtmlBaseItem;
+				view.Clickable = view.Focusable = item.userInteractionEnabled;
+			}
+
+			protected override void Detach()
+			{
+				item = null;
+			}
+
+			public override View View => view;
+		}
+
+		protected class UrlViewConnector : HtmlBaseViewConnector
+		{
+			public UrlViewConnector(WebView view, Android.App.Activity activity) : base(view, activity) { }
+
+			protected override void Attach(FormItem target)
+			{
+				view.LoadUrl((target as UrlItem).Url);
+				base.Attach(target);
+			}
 		}
 	}
 

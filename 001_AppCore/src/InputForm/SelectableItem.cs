@@ -9,7 +9,12 @@ namespace AppCore.InputForm {
     /// own view connector.
     /// </summary>
     public class SelectableItem : LabelItem {
-        public enum SelectionStyle {Selection, Switch, Checkbox};
+        public enum SelectionStyle {Selection, Switch, Checkbox,
+            Check = Checkbox,
+            Checkmark = Checkbox,
+            Default = Selection,
+            List = Selection,
+            Single = Selection};
 
         public SelectionStyle Style {get; private set;}
 

@@ -376,7 +376,7 @@ namespace AppCore.InputForm
 				// Editing the duration by hand is allowed only while the timer is stopped.
 				if (this.item.IsTimerRunning == false) {
 					var dialog = new DurationIDialogFragment (this.item);
-					dialog.Show (this.item.ParentForm.FragmentManager, "duration_dialog");
+					dialog.Show (this.item.ParentForm.Fragment.ChildFragmentManager, "duration_dialog");
 				}
 			}
 

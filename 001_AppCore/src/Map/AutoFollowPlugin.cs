@@ -181,15 +181,14 @@ namespace AppCore.Map
             {
                 SharedApp.Screen.ShowAlertMessage(
                     Translate.PositionUnbekannt,
-                    "Bitte stellen Sie sicher, dass die App ihren Standort verwenden darf. (Einstellungen -> Apps -> Berechtigungen)",
-                    null,
+                    Translate.BitteStellenSieSicherDassStandortVerwendetWerdenDarf,
                     Translate.OK);
                 return true;
             }
 
             if (!IsLocationServiceEnabled())
             {
-                SharedApp.Screen.ShowAlertMessage(Translate.PositionUnbekannt, Translate.BitteStellenSieSicherDassGPSAktiviertIstEinstellungenStandort, null, Translate.OK);
+                SharedApp.Screen.ShowAlertMessage(Translate.PositionUnbekannt, Translate.BitteStellenSieSicherDassGPSAktiviertIstEinstellungenStandort, Translate.OK);
                 return true;
             }
             else

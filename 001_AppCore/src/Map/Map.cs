@@ -135,7 +135,7 @@ namespace AppCore.Map
 
             infoOverlayButton = view.FindViewById<Button>(Resource.Id.button_legend);
             infoOverlayButton.Typeface = Typeface.CreateFromAsset(view.Context.Assets,
-                                                               LabelItem.IconFont + ".ttf");
+                                                               AppCore.InputForm.LabelItem.IconFont + ".ttf");
             infoOverlayButton.Text = AppIcon.information_B.ToString();
             infoOverlayButton.TextSize = 40;
             infoOverlayButton.Click += (sender, e) => PluginManager.ShowInfo();

@@ -9,7 +9,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Android.Graphics;
 using Android.Runtime;
-using Map;
+using static AppCore.Map.Map;
 using AppCore.InputForm;
 using AppCore.Droid;
 using Newtonsoft.Json;

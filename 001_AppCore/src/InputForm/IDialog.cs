@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace AppCore.InputForm
+{
+	public interface IDialog
+	{
+		Task<bool> Confirmed();
+		void Cancel();
+	}
+}

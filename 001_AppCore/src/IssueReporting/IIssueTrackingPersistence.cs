@@ -1,0 +1,8 @@
+namespace AppCore.IssueReporting
+{
+    public interface IIssueTrackingPersistence
+    {
+        bool Value { get; set; }
+        void Delete();
+    }
+}

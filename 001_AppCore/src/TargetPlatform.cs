@@ -1,0 +1,8 @@
+namespace AppCore
+{
+	public enum TargetPlatform
+	{
+		Android,
+		iOS,
+	}
+}
