@@ -15,6 +15,7 @@ namespace Android.Content {
 		public const string PowerService = "power";
 		public const string NotificationService = "notification";
 
+		internal readonly int Boot = Emulator.Boots;
 		public virtual void StartActivity(Intent intent) => Emulator.StartActivity(this, intent);
 		public virtual void StartActivity(Type type) => StartActivity(new Intent(this, type));
 		public virtual void StartService(Intent service) => Emulator.StartService(service);

@@ -50,6 +50,7 @@ namespace Host
         {
             if (Environment.GetEnvironmentVariable("RIND_LOG") == null)
                 Emulator.Logger = null;
+            Screen.Forget();
             Emulator.AppDataDir = dataDir;
             // The app's package: Boot finds its [Application] and its launcher activity there.
             System.Reflection.Assembly.Load("App");

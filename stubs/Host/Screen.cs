@@ -19,6 +19,8 @@ namespace Host
     {
         static int seenToasts, seenIntents, seenErrors;
 
+        public static void Forget() => seenToasts = seenIntents = seenErrors = 0;
+
         /// <summary>The icon font's glyphs by name, so that an icon shows as {name}.</summary>
         static readonly Dictionary<char, string> glyphs = typeof(AppCore.AppIcon).GetFields()
             .Where(f => f.FieldType == typeof(char)).GroupBy(f => (char)f.GetValue(null)).ToDictionary(g => g.Key, g => g.First().Name);

@@ -55,6 +55,7 @@ namespace Android.StandIn {
 		internal static readonly Dictionary<string, NotificationChannel> Channels = new Dictionary<string, NotificationChannel>();
 		internal static readonly List<GoogleMap> Maps = new List<GoogleMap>();
 		static int startId;
+		internal static int Boots;
 
 		public static string BaseDirectory { get; set; } = AppContext.BaseDirectory;
 		public static string AppDataDir { get; set; } = Path.Combine(Path.GetTempPath(), "android-standin");
@@ -78,6 +79,7 @@ namespace Android.StandIn {
 			if (loop != null)
 				throw new InvalidOperationException("The emulator is already booted; call Shutdown first.");
 			Directory.CreateDirectory(AppDataDir);
+			Boots++;
 			loop = new UiLoop();
 			Run(() => {
 				var types = Types(AppDomain.CurrentDomain.GetAssemblies().Append(applicationType?.Assembly).Append(Assembly.GetEntryAssembly()).Where(a => a != null).Distinct()).ToList();
@@ -290,6 +292,8 @@ namespace Android.StandIn {
 		// one pauses, the new one is created, started and resumed, then the old one stops and, when finishing or
 		// NoHistory, is destroyed).
 		internal static void StartActivity(Context from, Intent intent) {
+			if (from.Boot != Boots)
+				return; // a context of an ended process (before Shutdown) starts nothing
 			if (intent.ComponentType == null) {
 				lock (intents)
 					intents.Add(intent);

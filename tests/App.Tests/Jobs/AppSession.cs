@@ -1,0 +1,61 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Threading;
+using Android.StandIn;
+using Xunit;
+
+namespace App.Tests.Jobs
+{
+    /// <summary>
+    /// The app started by the host's own start code from a new data folder, driven with the host's commands as a
+    /// person would; Screen is what the host printed last.
+    /// </summary>
+    public sealed class AppSession : IDisposable
+    {
+        public readonly string DataDir = Path.Combine(Path.GetTempPath(), "rind-tests-" + Guid.NewGuid().ToString("N"));
+        public string Screen { get; private set; }
+
+        public AppSession(bool demo = true)
+        {
+            Host.Program.Start(DataDir);
+            Screen = Do("look");
+            if (demo)
+            {
+                Do("tap Ich habe");
+                Do("tap Weiter");
+                WaitFor("Demo starten");
+                Do("tap Demo starten");
+                WaitFor("MainActivity");
+            }
+        }
+
+        public string Do(string command) => Screen = Host.Program.Execute(command);
+
+        /// <summary>Looks at the screen until it shows the text (at most 15 s).</summary>
+        public string WaitFor(string text)
+        {
+            var watch = Stopwatch.StartNew();
+            while (!Do("look").Contains(text) && watch.Elapsed < TimeSpan.FromSeconds(15))
+                Thread.Sleep(200);
+            Assert.Contains(text, Screen);
+            return Screen;
+        }
+
+        /// <summary>Quits the app and starts it again on the same data folder.</summary>
+        public void Restart()
+        {
+            Emulator.Shutdown();
+            Host.Program.Start(DataDir);
+            Screen = Do("look");
+        }
+
+        public void Dispose()
+        {
+            var errors = Emulator.Errors;
+            Emulator.Shutdown();
+            Directory.Delete(DataDir, true);
+            Assert.Empty(errors);
+        }
+    }
+}

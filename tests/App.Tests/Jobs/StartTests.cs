@@ -1,0 +1,30 @@
+using Xunit;
+
+namespace App.Tests.Jobs
+{
+    [Collection("SharedApp")]
+    public class StartTests
+    {
+        [Fact]
+        public void FirstStartShowsDisclaimerThenPairingThenDemoMainMenuAndLaterStartsSkipTheDisclaimer()
+        {
+            using (var app = new AppSession(demo: false))
+            {
+                Assert.Contains("== DisclaimerActivity", app.Screen);
+                app.Do("tap Ich habe");
+                app.Do("tap Weiter");
+                app.WaitFor("== KopplungsActivity");
+                Assert.Contains("[Kopplung starten]", app.Screen);
+                app.Do("tap Demo starten");
+                app.WaitFor("== MainActivity: Dokumentationen");
+                Assert.Contains("Tierkartei", app.Screen);
+                Assert.Contains("Einstellungen", app.Screen);
+                Assert.Contains("[img menu_symbol.svg]", app.Screen);
+
+                app.Restart();
+                app.WaitFor("== MainActivity");
+                Assert.DoesNotContain("Disclaimer", app.Screen);
+            }
+        }
+    }
+}
