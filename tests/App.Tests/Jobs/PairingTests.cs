@@ -26,6 +26,9 @@ namespace App.Tests.Jobs
                     app.WaitFor("[Kopplung starten]");
                     app.Do("refresh");
                     app.Do("tap Testdrehscheibe");
+                    app.Do("enter TAN = 3000000000");
+                    app.Do("tap Kopplung starten");
+                    Assert.Contains("Fehlerhafte TAN, bitte erneut eingeben.", app.Screen);
                     app.Do("enter TAN = " + (server.Tan == 111111 ? 222222 : 111111));
                     app.Do("tap Kopplung starten");
                     app.WaitFor("Kopplung fehlgeschlagen. Bitte die TAN überprüfen.");
