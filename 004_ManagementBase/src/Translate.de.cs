@@ -91,7 +91,7 @@ namespace ManagementBase
             LöschtLokaleDatenUndKopplung = "Löscht die lokalen Daten und die Kopplung.";
             ManagementDataFetcherEmptyDownloadQueue = "Keine Daten zum Herunterladen vorhanden";
             ManagementDataFetcherErrorDownload = "Fehler beim Herunterladen der Stammdaten. ";
-            ManagementDataFetcherErrorImport = "Fehler beim Import der Stammdaten: {0}";
+            ManagementDataFetcherErrorImport = "Fehler beim Import der Stammdaten";
             ManagementDataFetcherFinishedDownload = "Stammdaten wurden heruntergeladen";
             ManagementDataFetcherFinishedImport = "Stammdaten wurden importiert";
             ManagementDataFetcherNewUpdatesLoaded = "Neue Stammdaten wurden geladen";
