@@ -2,6 +2,7 @@
 // view that a person would tap or type into.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Text.RegularExpressions;
@@ -82,6 +83,11 @@ namespace Host
                         sb.AppendLine(indent + "- " + text);
                 }
             }
+            else if (view.Id == AppCore.Droid.Resource.Id.mapWithOverlay)
+            {
+                foreach (var map in Emulator.GoogleMaps)
+                    sb.AppendLine(indent + "[map " + (map.MapType == Android.Gms.Maps.GoogleMap.MapTypeSatellite ? "satellite" : "normal") + " " + map.CameraPosition.Target.Latitude.ToString("0.####", CultureInfo.InvariantCulture) + "," + map.CameraPosition.Target.Longitude.ToString("0.####", CultureInfo.InvariantCulture) + " zoom " + (int)map.CameraPosition.Zoom + "] polygons: " + map.Polygons.Count + ", markers: " + string.Join(", ", map.Markers.Select(m => m.Title ?? "pin")));
+            }
             else if (view is ViewGroup group)
             {
                 foreach (var child in Children(group))
@@ -158,7 +164,7 @@ namespace Host
         static View Find(IEnumerable<View> views, string text)
         {
             var list = views.ToList();
-            string Plain(View v) => v is TextView t ? (t.Text + " " + t.ContentDescription).Trim() : "";
+            string Plain(View v) => v is TextView t ? Readable((t.Text + " " + t.ContentDescription).Trim()) : "";
             return list.FirstOrDefault(v => string.Equals(Plain(v), text, StringComparison.OrdinalIgnoreCase))
                 ?? list.FirstOrDefault(v => Plain(v).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing on the screen shows \"" + text + "\"");

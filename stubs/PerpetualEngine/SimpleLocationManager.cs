@@ -32,13 +32,16 @@ namespace PerpetualEngine.Location
 		{
 		}
 
-		/// <summary>Sets the device position; managers whose updates are started raise LocationUpdated.</summary>
+		/// <summary>Sets the device position; managers whose updates are started raise LocationUpdated, and the maps'
+		/// my-location layers (where enabled) move to it.</summary>
 		public static void SetLocation(double latitude, double longitude) => SetDeviceLocation(new Location { Latitude = latitude, Longitude = longitude });
 
 		static void SetDeviceLocation(Location location)
 		{
 			deviceLocation = location;
 			DeviceLocationChanged();
+			foreach (var map in Android.StandIn.Emulator.GoogleMaps)
+				Android.StandIn.Emulator.MoveMyLocation(map, location.Latitude, location.Longitude);
 		}
 
 		public event Action LocationUpdated = delegate { };

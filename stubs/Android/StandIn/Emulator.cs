@@ -17,7 +17,7 @@
 //            GrantedPermissions (what CheckSelfPermission and permission results report); GoogleMaps; Errors (exceptions
 //            that reached the UI loop, also raised through AndroidEnvironment.UnhandledExceptionRaiser); Logger.
 //   Gestures: PullToRefresh(layout), DragSeekBar(bar, progress), TapMap(map, lat, lon), TapMarker(marker),
-//            MoveMyLocation(map, lat, lon), OpenLink(webView, url).
+//            PanMap(map, lat, lon), MoveMyLocation(map, lat, lon), OpenLink(webView, url).
 //   Shutdown()           stops the UI thread and clears all of the above, so that Boot can run again.
 using System;
 using System.Collections.Generic;
@@ -193,6 +193,7 @@ namespace Android.StandIn {
 		public static void DragSeekBar(SeekBar seekBar, int progress) => Run(() => seekBar.Drag(progress));
 		public static void TapMap(GoogleMap map, double latitude, double longitude) => Run(() => map.Tap(new LatLng(latitude, longitude)));
 		public static void TapMarker(Marker marker) => Run(() => marker.Map.MarkerClickListener?.OnMarkerClick(marker));
+		public static void PanMap(GoogleMap map, double latitude, double longitude) => Run(() => map.MoveCamera(CameraUpdateFactory.NewLatLng(new LatLng(latitude, longitude))));
 		public static void MoveMyLocation(GoogleMap map, double latitude, double longitude) =>
 			Run(() => map.MoveMyLocation(new Android.Locations.Location("gps") { Latitude = latitude, Longitude = longitude }));
 		public static void OpenLink(WebView webView, string url) => Run(() => {
