@@ -61,6 +61,8 @@ namespace App.Tests.Jobs
 
                 app.Do("enter Tagesnotiz = Zaun repariert");
                 Assert.Contains("[dialog] Arbeitstag beenden – Wollen Sie den Arbeitstag jetzt beenden?", app.Do("tap {work_end_B} Arbeitstag beenden"));
+                Assert.Contains("Brutto bisher", app.Do("tap Nein"));
+                app.Do("tap {work_end_B} Arbeitstag beenden");
                 app.Do("tap Ja");
                 Assert.Contains("Bruttoarbeitszeit | 0 Std. 0 Min.", app.Screen);
                 Assert.Contains("Nettoarbeitszeit | 0 Std. 0 Min.", app.Screen);
@@ -73,7 +75,7 @@ namespace App.Tests.Jobs
         }
 
         [Fact]
-        public void MapFormShowsFieldsWithLabelsAndLegendFollowsThePositionUntilPannedAndAsksForTheLocationPermission()
+        public void MapFormShowsFieldsPinsAndLegendFollowsThePositionUntilPannedAndAsksForTheLocationPermission()
         {
             using (var app = new AppSession())
             {
@@ -87,12 +89,13 @@ namespace App.Tests.Jobs
                         ShowEverything = true,
                         Places = new List<MapView.Place> { new MapView.Place { Name = "Weide 1", Polygon = weide, Color = 0x33AA33 } }
                     };
-                    var map = new MapView(new PluginManager(new List<Plugin> { fields, new AutoFollowPlugin() }));
+                    var hof = new PolygonPlugin(false) { ShowPinsForPlaces = true, Places = new List<MapView.Place> { new MapView.Place { Name = "Hof", Center = new Coordinate(52.005, 7.62) } } };
+                    var map = new MapView(new PluginManager(new List<Plugin> { fields, hof, new AutoFollowPlugin() }));
                     return new MapForm("Weiden", map) { Icon = AppIcon.fleet_view_field_L };
                 };
                 AddToMenuAndOpen(app, weiden, "Weiden");
-                Assert.Contains("[map satellite 52.005,7.605 zoom 15] polygons: 0", app.Screen);
-                Assert.Contains("polygons: 1, markers: Weide 1", app.Do("tap {fleet_view_field_L}"));
+                Assert.Contains("[map satellite 52.005,7.605 zoom 15] polygons: 0, markers: pin, Hof", app.Screen);
+                Assert.Contains("polygons: 1, markers: pin, Hof, Weide 1", app.Do("tap {fleet_view_field_L}"));
                 Assert.Contains("{checkbox_box_checked} | Weide", app.Do("tap {information_B}"));
 
                 // Without the location permission following refuses with the code's message.
