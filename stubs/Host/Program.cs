@@ -4,7 +4,7 @@
 // dotnet run --project stubs/Host [-- DATA_DIR]     (DATA_DIR: the app's data folder, default ~/.rind)
 // Commands:
 //   look                     print the current screen (title, views, dialog, menu, and what happened since the last look)
-//   tap TEXT                 tap the view (or dialog button, or menu action) showing TEXT
+//   tap TEXT                 tap the view (or dialog button, or menu action) showing TEXT (an icon as {name}, a switch as [x] or [ ])
 //   enter CAPTION = TEXT     type TEXT into the field captioned CAPTION ("search" for the list's search bar)
 //   date DD.MM.YYYY          pick a date in the open date dialog
 //   back | home | refresh    the back key, the action bar's home button, pull to refresh

@@ -115,8 +115,11 @@ namespace Host
                 case WebView web:
                     var html = web.Data ?? "";
                     var images = string.Concat(Regex.Matches(html, "<img[^>]*src=\"([^\"]+)\"").Select(m => " [img " + m.Groups[1].Value + "]"));
+                    // Scripts show by name; one that the asset base URL does not find is marked missing.
+                    var scripts = string.Concat(Regex.Matches(html, "<script[^>]*src=\"([^\"]+)\"").Select(m => " [script " + m.Groups[1].Value +
+                        (web.BaseUrl == "file:///android_asset/" && !System.IO.File.Exists(System.IO.Path.Combine(Emulator.BaseDirectory, "assets", m.Groups[1].Value)) ? " (missing)" : "") + "]"));
                     var plain = System.Net.WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(html, "<script.*?</script>|<style.*?</style>", "", RegexOptions.Singleline), "<[^>]+>|\\s+", " ")).Trim();
-                    return ("[web" + (string.IsNullOrEmpty(web.Url) ? "" : " " + web.Url) + "]" + images + " " + (plain.Length > 300 ? plain.Substring(0, 300) + " …" : plain)).Trim();
+                    return ("[web" + (string.IsNullOrEmpty(web.Url) ? "" : " " + web.Url) + "]" + images + scripts + " " + (plain.Length > 300 ? plain.Substring(0, 300) + " …" : plain)).Trim();
                 default: return "";
             }
         }
@@ -158,7 +161,7 @@ namespace Host
         static View Find(IEnumerable<View> views, string text)
         {
             var list = views.ToList();
-            string Plain(View v) => v is TextView t ? (t.Text + " " + t.ContentDescription).Trim() : "";
+            string Plain(View v) => v is CompoundButton c ? Text(c).Trim() : v is TextView t ? Readable((t.Text + " " + t.ContentDescription).Trim()) : "";
             return list.FirstOrDefault(v => string.Equals(Plain(v), text, StringComparison.OrdinalIgnoreCase))
                 ?? list.FirstOrDefault(v => Plain(v).IndexOf(text, StringComparison.OrdinalIgnoreCase) >= 0)
                 ?? throw new InvalidOperationException("nothing on the screen shows \"" + text + "\"");
