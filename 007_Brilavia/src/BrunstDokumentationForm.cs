@@ -44,7 +44,7 @@ namespace Brilavia
         {
             var doku = new TierBrDokumentation();
             SetBaseDataValidated(doku);
-            doku.Zeitpunkt = zeit.Value;
+            doku.BrDatum = doku.Zeitpunkt = zeit.Value;
             doku.Id_Bez_Tech = TechnikerId;
             doku.Id_Bez_Kom = KommentarId;
             return doku;

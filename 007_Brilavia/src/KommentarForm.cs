@@ -25,21 +25,21 @@ namespace Brilavia
 			AddDeleteAction();
 		}
 
-		/// <summary>
-		/// Only restores the base booking data; the comment-specific fields are not set back into
-		/// the form.
-		/// </summary>
 		public KommentarForm(Parameters parameters, RindOffeneBuchung buchung) : this(parameters)
 		{
 			var k = buchung.Data.Kommentar;
 
 			SetOffeneBuchung(buchung);
+			if (k.Id_Bez_Aktion != 0) SetBezeichner(bezug, k.Id_Bez_Aktion);
+			if (k.Id_Bez_Tech.HasValue) SetBezeichner(techniker, k.Id_Bez_Tech.Value);
+			if (k.Id_Bez_Kom != 0) SetBezeichner(kommentar, k.Id_Bez_Kom);
 		}
 
 		protected override ManagementBase.Data.TierDokumentationBase CreateDokumentation()
 		{
 			TierKomDokumentation k = new TierKomDokumentation();
 			SetBaseDataValidated(k);
+			k.KomDatum = k.Zeitpunkt = datum.Value;
 
 			// No action chosen is stored as 0.
 			k.Id_Bez_Aktion = BezeichnerIdOrDefault(bezug).GetValueOrDefault();

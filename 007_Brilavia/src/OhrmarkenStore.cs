@@ -128,6 +128,7 @@ namespace Brilavia
 		{
 			if (Storage.Get<DateTime>("date") < mdata.ErstelltAm && mdata.Einstellungen != null) {
 				Storage.Put<DateTime>("date", mdata.ErstelltAm);
+				stores.Clear();
 
 				var nk = mdata.Einstellungen.Nummernkreis;
 				Store("om", nk.Om);

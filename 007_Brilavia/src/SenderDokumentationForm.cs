@@ -53,6 +53,7 @@ namespace Brilavia
         {
             var dok = new Data.TierSenderDokumentation();
             SetBaseDataValidated(dok);
+            dok.Zeitpunkt = datum.Value;
 
             dok.Sender = sender.Value;
             // No coupling selected is stored as 0, the same value the edit constructor treats as

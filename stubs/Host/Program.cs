@@ -88,13 +88,16 @@ namespace Host
             return Screen.Look();
         }
 
+        /// <summary>The pause after each settling round (tests that run many commands may shorten it).</summary>
+        public static int SettleMilliseconds = 250;
+
         /// <summary>Lets posted work, activity starts and short delays finish.</summary>
         static void Settle()
         {
             for (int i = 0; i < 4; i++)
             {
                 Emulator.WaitIdle();
-                Thread.Sleep(250);
+                Thread.Sleep(SettleMilliseconds);
             }
         }
     }
