@@ -82,9 +82,9 @@ namespace Brilavia
 					// null data, which lists every animal of the given Betriebe again.
 					if (aktuellerPlan != item.Data)
 					{
-						// Keeps the first two entries, the plan picker and its blank headline, and
-						// swaps only the animal items below them.
-						tierSelection.RemoveRange(2, tierSelection.Count - 2);
+						// Keeps the first three entries, the plan picker, its blank headline and the
+						// neutral choice, and swaps only the animal items below them.
+						tierSelection.RemoveRange(3, tierSelection.Count - 3);
 						aktuellerPlan = item.Data as Arbeitsplan;
 						tierSelection.AddAll(GetTierItems());
 						// Remembers the choice for the next form; an empty name matches no plan,
@@ -100,8 +100,8 @@ namespace Brilavia
 
 			if(pbItem != null)
             {
-				// The plan picker is put at index 0 and a headline at 1; the ValueChanged handler
-				// relies on exactly these two leading entries.
+				// The plan picker is put at index 0 and a headline at 1, ahead of the neutral choice; the handler
+				// relies on exactly these three leading entries.
 				tierSelection.Insert(0, pbItem);
 				tierSelection.Insert(1, new HeadlineItem(""));
 			}
