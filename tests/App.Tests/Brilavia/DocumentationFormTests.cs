@@ -104,9 +104,34 @@ namespace App.Tests.Brilavia
             Assert.Contains("== MainActivity: Dokumentationen", app.Screen);
             Assert.DoesNotContain("- " + form + " |", app.Screen);
             var parts = record.Replace("{today}", System.DateTime.Today.ToString("yyyy-MM-dd")).Split(';');
-            var sent = FinishedDocumentations.Instance.Single(f => f.ContentType == parts[0]);
+            var sent = FinishedDocumentations.Instance.Last(f => f.ContentType == parts[0]);
             foreach (var part in parts.Skip(1))
                 Assert.Contains(part, sent.Content);
+        }
+
+        string[] Calves() => app.Screen.Split('\n').Where(l => l.StartsWith("- Kalb | ")).Select(l => l.Substring(9)).ToArray();
+
+        [Fact]
+        public void KalbungProposesNumbersPerSexAndChecksEachCalf()
+        {
+            app.WaitFor("== MainActivity: Dokumentationen");
+            Run("tap Neu;tap Kalbung;tap Tier;tap 31;tap Verbleib des Kalbs;tap im Betrieb;tap Verlauf;tap leicht;tap Kalb hinzufügen");
+            var male = Calves();
+            Assert.Equal(global::Brilavia.OhrmarkenStore.NextNumber(male[0]), male[1]);
+            Run("tap " + male[1] + ";tap Geschlecht;tap weiblich");
+            var female = app.Screen.Split("[_")[1].Split("_]")[0];
+            Assert.StartsWith("AT4471204", female);
+            Run("enter Ohrmarkennummer = ;back;tap Senden");
+            Assert.Contains("[dialog] Fehler – 2. Kalb: Keine Ohrmarkennummer eingegeben", app.Screen);
+            Run("tap OK;tap weiblich;tap Totgeburt;back;tap Senden");
+            var sent = FinishedDocumentations.Instance.Last(f => f.ContentType == "TierKaDokumentation").Content;
+            Assert.Contains("\"Kaelber\":[{\"Ohrmarke\":\"" + male[0] + "\",\"Id_Bez_Gsl\":151,\"TotGeb\":false", sent);
+            Assert.Contains("{\"Ohrmarke\":\"\",\"Id_Bez_Gsl\":152,\"TotGeb\":true", sent);
+
+            // The second male number was given back with the change of sex; the next calving goes on after the first.
+            Run("tap Neu;tap Kalbung");
+            Assert.Equal(new[] { male[1] }, Calves());
+            Run("tap Buchung verwerfen");
         }
     }
 }
