@@ -130,9 +130,9 @@ namespace App.Tests.Jobs
                 finally
                 {
                     // The settings live in static fields for the whole process: put them back for the other tests.
-                    Brilavia.DataRetriever.RindSortierung = Brilavia.DataRetriever.RindSortOption.ByRufkennzeichen;
-                    Brilavia.DataRetriever.RindSortDesc = false;
-                    Brilavia.DataRetriever.RinderGruppe = Brilavia.DataRetriever.RinderGruppen.Futtergruppe;
+                    global::Brilavia.DataRetriever.RindSortierung = global::Brilavia.DataRetriever.RindSortOption.ByRufkennzeichen;
+                    global::Brilavia.DataRetriever.RindSortDesc = false;
+                    global::Brilavia.DataRetriever.RinderGruppe = global::Brilavia.DataRetriever.RinderGruppen.Futtergruppe;
                 }
             }
         }
