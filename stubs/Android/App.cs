@@ -238,11 +238,9 @@ namespace Android.App {
 			public Builder(Context context) { dialog = new AlertDialog(context); }
 			public Builder SetTitle(string title) { dialog.Title = title; return this; }
 			public Builder SetMessage(string message) { dialog.Message = message; return this; }
-			public Builder SetView(View view) { dialog.ContentView = view; return this; }
 			public Builder SetCancelable(bool cancelable) { dialog.SetCancelable(cancelable); return this; }
 			public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Positive, text, handler); return this; }
 			public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Negative, text, handler); return this; }
-			public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { dialog.SetButton((int)DialogButtonType.Neutral, text, handler); return this; }
 			public AlertDialog Create() => dialog;
 			public AlertDialog Show() { dialog.Show(); return dialog; }
 		}

@@ -126,37 +126,17 @@ namespace Android.Webkit {
 	using Android.Util;
 	using Android.Views;
 
-	public class WebSettings : Java.Lang.Object {
-		public bool JavaScriptEnabled { get; set; }
-		public bool BuiltInZoomControls { get; set; }
-		public bool DomStorageEnabled { get; set; }
-	}
-
-	public interface IWebResourceRequest {
-		Android.Net.Uri Url { get; }
-	}
-
-	public class WebViewClient : Java.Lang.Object {
-		public virtual bool ShouldOverrideUrlLoading(WebView view, string url) => false;
-		public virtual bool ShouldOverrideUrlLoading(WebView view, IWebResourceRequest request) => ShouldOverrideUrlLoading(view, request.Url.ToString());
-		public virtual void OnPageFinished(WebView view, string url) { }
-	}
-
 	/// Keeps the HTML (LoadDataWithBaseURL) or URL (LoadUrl) it was given; nothing is rendered.
 	public class WebView : View {
 		public WebView(Context context) : base(context) { }
 		public WebView(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public WebSettings Settings { get; } = new WebSettings();
-		public WebViewClient WebViewClient { get; private set; }
 		public string Url { get; private set; }
 		public string Data { get; private set; }
 		public string BaseUrl { get; private set; }
-		public void SetWebViewClient(WebViewClient client) => WebViewClient = client;
 		public void ClearCache(bool includeDiskFiles) { }
-		public void LoadUrl(string url) { Url = url; Data = null; Loaded(); }
+		public void LoadUrl(string url) { Url = url; Data = null; }
 		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) {
-			BaseUrl = baseUrl; Data = data; Url = historyUrl; Loaded();
+			BaseUrl = baseUrl; Data = data; Url = historyUrl;
 		}
-		void Loaded() { var client = WebViewClient; if (client != null) Emulator.Post(() => client.OnPageFinished(this, Url)); }
 	}
 }

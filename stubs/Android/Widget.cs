@@ -111,11 +111,6 @@ namespace Android.Widget {
 		public Switch(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
-	public class CheckBox : CompoundButton {
-		public CheckBox(Context context) : base(context) { }
-		public CheckBox(Context context, IAttributeSet attrs) : base(context, attrs) { }
-	}
-
 	public class ImageView : View {
 		public ImageView(Context context) : base(context) { }
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
@@ -159,11 +154,6 @@ namespace Android.Widget {
 			public LayoutParams(int width, int height, GravityFlags gravity) : base(width, height) { Gravity = gravity; }
 			public GravityFlags Gravity { get; set; }
 		}
-	}
-
-	public class ScrollView : FrameLayout {
-		public ScrollView(Context context) : base(context) { }
-		public ScrollView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 	}
 
 	public interface IListAdapter {
@@ -382,26 +372,6 @@ namespace Android.Widget {
 		public class StopTrackingTouchEventArgs : EventArgs {
 			public StopTrackingTouchEventArgs(SeekBar seekBar) { SeekBar = seekBar; }
 			public SeekBar SeekBar { get; }
-		}
-	}
-
-	public class NumberPicker : LinearLayout {
-		int current;
-		public NumberPicker(Context context) : base(context) { }
-		public NumberPicker(Context context, IAttributeSet attrs) : base(context, attrs) { }
-		public int MinValue { get; set; }
-		public int MaxValue { get; set; }
-		public int Value {
-			get => current;
-			set { var v = Math.Clamp(value, MinValue, MaxValue); if (v == current) return; var old = current; current = v; ValueChanged?.Invoke(this, new ValueChangeEventArgs(this, old, v)); }
-		}
-		public event EventHandler<ValueChangeEventArgs> ValueChanged;
-
-		public class ValueChangeEventArgs : EventArgs {
-			public ValueChangeEventArgs(NumberPicker picker, int oldVal, int newVal) { Picker = picker; OldVal = oldVal; NewVal = newVal; }
-			public NumberPicker Picker { get; }
-			public int OldVal { get; }
-			public int NewVal { get; }
 		}
 	}
 

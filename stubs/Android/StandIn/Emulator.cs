@@ -17,7 +17,7 @@
 //            GrantedPermissions (what CheckSelfPermission and permission results report); GoogleMaps; Errors (exceptions
 //            that reached the UI loop, also raised through AndroidEnvironment.UnhandledExceptionRaiser); Logger.
 //   Gestures: PullToRefresh(layout), DragSeekBar(bar, progress), TapMap(map, lat, lon), TapMarker(marker),
-//            PanMap(map, lat, lon), MoveMyLocation(map, lat, lon), OpenLink(webView, url).
+//            PanMap(map, lat, lon), MoveMyLocation(map, lat, lon).
 //   Shutdown()           stops the UI thread and clears all of the above, so that Boot can run again.
 using System;
 using System.Collections.Generic;
@@ -196,10 +196,6 @@ namespace Android.StandIn {
 		public static void PanMap(GoogleMap map, double latitude, double longitude) => Run(() => map.MoveCamera(CameraUpdateFactory.NewLatLng(new LatLng(latitude, longitude))));
 		public static void MoveMyLocation(GoogleMap map, double latitude, double longitude) =>
 			Run(() => map.MoveMyLocation(new Android.Locations.Location("gps") { Latitude = latitude, Longitude = longitude }));
-		public static void OpenLink(WebView webView, string url) => Run(() => {
-			if (webView.WebViewClient?.ShouldOverrideUrlLoading(webView, url) != true)
-				webView.LoadUrl(url);
-		});
 
 		internal static void Log(string line) => Logger?.Invoke(line);
 
