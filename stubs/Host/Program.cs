@@ -8,6 +8,7 @@
 //   enter CAPTION = TEXT     type TEXT into the field captioned CAPTION ("search" for the list's search bar)
 //   date DD.MM.YYYY          pick a date in the open date dialog
 //   back | home | refresh    the back key, the action bar's home button, pull to refresh
+//   grant PERMISSION         allow the app a permission (e.g. android.permission.WRITE_EXTERNAL_STORAGE), as in its settings
 //   wait SECONDS | quit
 using System;
 using System.Globalization;
@@ -81,6 +82,7 @@ namespace Host
                 case "back": Emulator.Back(); break;
                 case "home": Emulator.SelectOptionsItem(Android.Resource.Id.Home); break;
                 case "refresh": Emulator.Run(Screen.Refresh); break;
+                case "grant": Emulator.GrantedPermissions.Add(argument); break;
                 case "wait": Thread.Sleep(TimeSpan.FromSeconds(double.Parse(argument, CultureInfo.InvariantCulture))); break;
                 default: return "! unknown command: " + command;
             }

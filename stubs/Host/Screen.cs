@@ -17,9 +17,9 @@ namespace Host
 {
     static class Screen
     {
-        static int seenToasts, seenIntents, seenErrors;
+        static int seenToasts, seenIntents, seenErrors, seenPermissions;
 
-        public static void Forget() => seenToasts = seenIntents = seenErrors = 0;
+        public static void Forget() => seenToasts = seenIntents = seenErrors = seenPermissions = 0;
 
         /// <summary>The icon font's glyphs by name, so that an icon shows as {name}.</summary>
         static readonly Dictionary<char, string> glyphs = typeof(AppCore.AppIcon).GetFields()
@@ -63,6 +63,10 @@ namespace Host
             foreach (var intent in intents.Skip(seenIntents))
                 sb.AppendLine("[intent] " + Describe(intent) + (intent.GetParcelableExtra(Intent.ExtraIntent) is Intent inner ? " → " + Describe(inner) : ""));
             seenIntents = intents.Count;
+            var requests = Emulator.PermissionRequests;
+            foreach (var request in requests.Skip(seenPermissions))
+                sb.AppendLine("[permission request] " + string.Join(", ", request.Permissions.Select(p => p + (Emulator.GrantedPermissions.Contains(p) ? " (granted)" : " (denied)"))));
+            seenPermissions = requests.Count;
             return sb.ToString().TrimEnd();
         });
 
