@@ -26,14 +26,16 @@ namespace Brilavia
 		}
 
 		/// <summary>
-		/// Only restores the base booking data; the comment-specific fields are not set back into
-		/// the form.
+		/// Restores the base booking data, then the action, technician and comment.
 		/// </summary>
 		public KommentarForm(Parameters parameters, RindOffeneBuchung buchung) : this(parameters)
 		{
 			var k = buchung.Data.Kommentar;
 
 			SetOffeneBuchung(buchung);
+			SetBezeichner(bezug, k.Id_Bez_Aktion);
+			if (k.Id_Bez_Tech != null) SetBezeichner(techniker, k.Id_Bez_Tech.Value);
+			SetBezeichner(kommentar, k.Id_Bez_Kom);
 		}
 
 		protected override ManagementBase.Data.TierDokumentationBase CreateDokumentation()

@@ -135,23 +135,26 @@ namespace App.Tests.Jobs
             using (var app = new AppSession())
             {
                 app.Do("tap Neu");
-                app.Do("tap Besamung");
+                app.Do("tap Kommentar");
                 app.Do("tap Tier");
-                app.Do("tap 110");
-                app.Do("tap Bulle");
-                app.Do("tap GOLDO");
+                app.Do("tap 140");
+                app.Do("tap Aktion");
+                app.Do("tap Klauenpflege");
+                app.Do("tap Kommentar");
+                app.Do("tap Tier unruhig");
                 app.Do("back");
-                Assert.Contains("- Besamung | Kuh: 110, Bulle: GOLDO", app.Screen);
+                Assert.Contains("- Kommentar | Kuh: 140", app.Screen);
 
                 app.Restart();
-                app.WaitFor("- Besamung | Kuh: 110, Bulle: GOLDO");
-                app.Do("tap Besamung");
-                Assert.Contains("- Tier | 110", app.Screen);
-                Assert.Contains("- Bulle | GOLDO", app.Screen);
+                app.WaitFor("- Kommentar | Kuh: 140");
+                app.Do("tap Kommentar");
+                Assert.Contains("- Tier | 140", app.Screen);
+                Assert.Contains("- Aktion | Klauenpflege", app.Screen);
+                Assert.Contains("- Kommentar | Tier unruhig", app.Screen);
 
                 app.Do("tap Buchung verwerfen");
                 Assert.Contains("== MainActivity: Dokumentationen", app.Screen);
-                Assert.DoesNotContain("Besamung", app.Screen);
+                Assert.DoesNotContain("Kuh: 140", app.Screen);
             }
         }
 
