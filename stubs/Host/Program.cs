@@ -53,6 +53,8 @@ namespace Host
                 Emulator.Logger = null;
             Screen.Forget();
             Emulator.AppDataDir = dataDir;
+            // The device's language and region: the app's own, German.
+            CultureInfo.DefaultThreadCurrentCulture = CultureInfo.DefaultThreadCurrentUICulture = CultureInfo.CurrentCulture = new CultureInfo("de-DE");
             // The app's package: Boot finds its [Application] and its launcher activity there.
             System.Reflection.Assembly.Load("App");
             Emulator.Boot();

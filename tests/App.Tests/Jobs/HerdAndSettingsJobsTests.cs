@@ -61,7 +61,7 @@ namespace App.Tests.Jobs
                 app.Do("tap 12");
                 Assert.Contains("- Tiername | Berta", app.Screen);
                 Assert.Contains("- Mutter | Alma", app.Screen);
-                Assert.Contains("- Erstkalbealter | 24.38", app.Screen);
+                Assert.Contains("- Erstkalbealter | 24,38", app.Screen);
 
                 app.Do("tap Vater");
                 Assert.Contains("- Vatername | Waldo\n- Muttername | Rosa", app.Screen);
@@ -75,20 +75,20 @@ namespace App.Tests.Jobs
 
                 app.Do("tap 15.04.2026");
                 Assert.Contains("- Art der Erkrankung | Mastitis", app.Screen);
-                Assert.Contains("- Dosis | 25.00 ml\n- Verabreichungsart | subkutan", app.Screen);
+                Assert.Contains("- Dosis | 25,00 ml\n- Verabreichungsart | subkutan", app.Screen);
                 app.Do("back");
 
                 // The last calving's recordings, newest row first, with the chart's scripts from the assets.
                 app.Do("tap 24.11.2026");
                 Assert.Contains("== MainActivity: Milchleistungskontrolle", app.Screen);
                 Assert.Contains("- [web] [script highcharts.js] [script exporting.js]\n", app.Screen);
-                Assert.Matches(@"24\.11\.26\s+27\.1\s+4\.31\s+3\.61\s+150\s+21\s+13\.10\.26", app.Screen);
+                Assert.Matches(@"24\.11\.26\s+27,1\s+4,31\s+3,61\s+150\s+21\s+13\.10\.26", app.Screen);
                 app.Do("back");
                 app.Do("back");
 
                 // Cilli's last calving has no recording yet: the one before it is shown.
                 app.Do("tap 31");
-                Assert.Contains("- 04.08.2026 | Menge: 21.2 kg", app.Screen);
+                Assert.Contains("- 04.08.2026 | Menge: 21,2 kg", app.Screen);
             }
         }
 
