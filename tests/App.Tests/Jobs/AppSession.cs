@@ -32,6 +32,18 @@ namespace App.Tests.Jobs
 
         public string Do(string command) => Screen = Host.Program.Execute(command);
 
+        /// <summary>From the disclaimer of a first start: pairs through the test dispatcher with the TAN.</summary>
+        public void Pair(int tan)
+        {
+            Do("tap Ich habe");
+            Do("tap Weiter");
+            WaitFor("Kopplung starten");
+            Do("refresh");
+            Do("tap Testdrehscheibe");
+            Do("enter TAN = " + tan);
+            Do("tap Kopplung starten");
+        }
+
         /// <summary>Looks at the screen until it shows the text (at most 15 s).</summary>
         public string WaitFor(string text)
         {
@@ -56,6 +68,24 @@ namespace App.Tests.Jobs
             Emulator.Shutdown();
             Directory.Delete(DataDir, true);
             Assert.Empty(errors);
+        }
+    }
+
+    /// <summary>The dispatcher stand-in on a free port of 127.0.0.1, the app's test dispatcher pointed at it.</summary>
+    public sealed class TestDispatcher : IDisposable
+    {
+        public readonly Dispatcher.DispatcherServer Server;
+
+        public TestDispatcher(string masterData = null)
+        {
+            Server = Dispatcher.DispatcherServer.Start(0, masterData ?? File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "assets", "test-data.json")));
+            Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", Server.BaseAddress);
+        }
+
+        public void Dispose()
+        {
+            Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", null);
+            Server.Stop();
         }
     }
 }

@@ -93,19 +93,12 @@ namespace App.Tests.Jobs
         [Fact]
         public void Job4And6_PairedASentBrunstArrivesAtTheDispatcherAndPullToRefreshGivesItsMessage()
         {
-            var server = Dispatcher.DispatcherServer.Start(0, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "assets", "test-data.json")));
-            Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", server.BaseAddress);
-            try
+            using (var dispatcher = new TestDispatcher())
             {
+                var server = dispatcher.Server;
                 using (var app = new AppSession(demo: false))
                 {
-                    app.Do("tap Ich habe");
-                    app.Do("tap Weiter");
-                    app.WaitFor("Kopplung starten");
-                    app.Do("refresh");
-                    app.Do("tap Testdrehscheibe");
-                    app.Do("enter TAN = " + server.Tan);
-                    app.Do("tap Kopplung starten");
+                    app.Pair(server.Tan);
                     app.WaitFor("== MainActivity: Dokumentationen");
                     // The message: "Keine neuen Stammdaten vorhanden", or "Neue Stammdaten wurden geladen" when the
                     // pairing's master data is still queued.
@@ -121,11 +114,6 @@ namespace App.Tests.Jobs
                     Assert.Contains("\"TierId\":7", upload.Content);
                     Assert.Equal(new[] { server.DesktopId }, upload.ReceiverIds);
                 }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", null);
-                server.Stop();
             }
         }
 

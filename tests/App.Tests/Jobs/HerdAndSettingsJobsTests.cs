@@ -167,20 +167,11 @@ namespace App.Tests.Jobs
         [Fact]
         public void PairedThroughTheTestDispatcherTheUserIsATestUserAndUnpairingAsksFirst()
         {
-            var server = DispatcherServer.Start(0, File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "assets", "test-data.json")));
-            var url = Environment.GetEnvironmentVariable("STAGING_DISPATCHER_URL");
-            Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", server.BaseAddress);
-            try
+            using (var dispatcher = new TestDispatcher())
             {
                 using (var app = new AppSession(demo: false))
                 {
-                    app.Do("tap Ich habe");
-                    app.Do("tap Weiter");
-                    app.WaitFor("Kopplung starten");
-                    app.Do("refresh");
-                    app.Do("tap Testdrehscheibe");
-                    app.Do("enter TAN = " + server.Tan);
-                    app.Do("tap Kopplung starten");
+                    app.Pair(dispatcher.Server.Tan);
                     app.WaitFor("== MainActivity");
                     app.Do("home");
                     app.Do("tap {icon_einstellungen}");
@@ -202,11 +193,6 @@ namespace App.Tests.Jobs
                     app.WaitFor("== KopplungsActivity");
                     Assert.False(File.Exists(Path.Combine(app.DataDir, "files", "ManagementData.json")));
                 }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", url);
-                server.Stop();
             }
         }
     }

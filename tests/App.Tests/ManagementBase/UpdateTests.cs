@@ -10,28 +10,12 @@ namespace App.Tests.Management
         [Fact]
         public void MasterDataThatCannotBeImportedShowsTheImportErrorOnThePairingScreen()
         {
-            var server = Dispatcher.DispatcherServer.Start(0, "{\"Betriebe\": 5}");
-            var url = Environment.GetEnvironmentVariable("STAGING_DISPATCHER_URL");
-            Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", server.BaseAddress);
-            try
+            using (var dispatcher = new TestDispatcher("{\"Betriebe\": 5}"))
+            using (var app = new AppSession(demo: false))
             {
-                using (var app = new AppSession(demo: false))
-                {
-                    app.Do("tap Ich habe");
-                    app.Do("tap Weiter");
-                    app.WaitFor("Kopplung starten");
-                    app.Do("refresh");
-                    app.Do("tap Testdrehscheibe");
-                    app.Do("enter TAN = " + server.Tan);
-                    app.Do("tap Kopplung starten");
-                    app.WaitFor("- Fehler beim Import der Stammdaten");
-                    Assert.DoesNotContain("{0}", app.Screen);
-                }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", url);
-                server.Stop();
+                app.Pair(dispatcher.Server.Tan);
+                app.WaitFor("- Fehler beim Import der Stammdaten");
+                Assert.DoesNotContain("{0}", app.Screen);
             }
         }
     }
