@@ -46,7 +46,7 @@ namespace Host
             var actions = MenuViews().Select(Text).Where(t => t != "").ToList();
             if (actions.Any())
                 sb.AppendLine("[menu] " + string.Join("  ", actions.Select(t => "[" + t + "]")));
-            Print(activity.FindViewById(Android.Resource.Id.Content), sb, "");
+            Print(Content, sb, "");
             foreach (var dialog in Emulator.Dialogs)
             {
                 sb.AppendLine("[dialog] " + dialog.Title + (dialog is AlertDialog a && a.Message != null ? " – " + a.Message : "") + (dialog is DatePickerDialog d ? " " + d.Date.ToString("dd.MM.yyyy") : ""));
@@ -134,6 +134,9 @@ namespace Host
             }
         }
 
+        /// <summary>The resumed activity's content view.</summary>
+        static View Content => Emulator.CurrentActivity?.FindViewById(Android.Resource.Id.Content);
+
         static IEnumerable<View> Children(ViewGroup group) => Enumerable.Range(0, group.ChildCount).Select(group.GetChildAt);
 
         /// <summary>The view and its visible descendants, in screen order.</summary>
@@ -165,7 +168,7 @@ namespace Host
             var dialog = Emulator.Dialogs.LastOrDefault();
             if (dialog != null)
                 return DialogButtons(dialog).Concat(Visible(dialog.ContentView));
-            return MenuViews().Concat(Visible(Emulator.CurrentActivity?.FindViewById(Android.Resource.Id.Content)));
+            return MenuViews().Concat(Visible(Content));
         }
 
         static View Find(IEnumerable<View> views, string text)
@@ -211,7 +214,7 @@ namespace Host
 
         public static void Refresh()
         {
-            var layout = Visible(Emulator.CurrentActivity?.FindViewById(Android.Resource.Id.Content)).OfType<SwipeRefreshLayout>().FirstOrDefault(l => l.Enabled)
+            var layout = Visible(Content).OfType<SwipeRefreshLayout>().FirstOrDefault(l => l.Enabled)
                 ?? throw new InvalidOperationException("this screen has no pull-to-refresh");
             Emulator.PullToRefresh(layout);
         }

@@ -47,7 +47,8 @@ namespace AppCore.Droid
 
         public override void Confirm()
         {
-            // Clicking the positive button fires its handler, which calls Confirm again.
+            // Clicking the positive button closes the dialog; its handler completes the base dialog,
+            // not this Confirm, so the two do not call each other.
             dialog?.GetButton((int)DialogButtonType.Positive).PerformClick();
             base.Confirm();
         }
