@@ -90,8 +90,15 @@ namespace ManagementBase.Droid
             return completer.Task;
         }
 
+        // Accepting the disclaimer closes it and resumes the splash a second time, so one start
+        // routes only once.
+        bool routed;
+
         void StartActivity()
         {
+            if (routed)
+                return;
+            routed = true;
             if (ManagementApp.Instance.DataCenter.IsInitCompleted)
                 ShowMain();
             else

@@ -20,6 +20,9 @@ namespace App.Tests.Jobs
                 Assert.Contains("Tierkartei", app.Screen);
                 Assert.Contains("Einstellungen", app.Screen);
                 Assert.Contains("[img menu_symbol.svg]", app.Screen);
+                // The splash, resumed when the disclaimer closes, routes only once: one back leaves the app.
+                app.Do("wait 1");
+                Assert.Contains("(no activity)", app.Do("back"));
 
                 app.Restart();
                 app.WaitFor("== MainActivity");
