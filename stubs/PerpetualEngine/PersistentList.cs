@@ -2,7 +2,9 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Runtime.Serialization.Formatters.Binary;
 using Newtonsoft.Json;
 
 namespace PerpetualEngine.Storage
@@ -10,7 +12,6 @@ namespace PerpetualEngine.Storage
 	static class ListRegistry
 	{
 		internal static readonly Dictionary<string, object> Lists = new Dictionary<string, object>();
-		internal static readonly Dictionary<string, object> MemoryLists = new Dictionary<string, object>();
 
 		internal static void Clear()
 		{
@@ -19,7 +20,8 @@ namespace PerpetualEngine.Storage
 		}
 	}
 
-	/// <summary>Keeps its items in memory by reference, one list per files folder and group.</summary>
+	/// <summary>Keeps its items binary serialized (base64) under the key "items" of its SimpleStorage group; they are
+	/// read on first use after a start, so their types are [Serializable].</summary>
 	public class PersistentList<T> : IEnumerable<T> where T : IIdentifiable
 	{
 		protected readonly string group;
@@ -32,23 +34,25 @@ namespace PerpetualEngine.Storage
 		public PersistentList(string group)
 		{
 			this.group = group;
-			items = Shared(this is JsonPersistingList<T>);
-		}
-
-		List<T> Shared(bool json)
-		{
-			var registry = json ? ListRegistry.Lists : ListRegistry.MemoryLists;
-			var key = json ? group : SimpleStorage.Folder + "|" + group;
-			lock (registry) {
-				if (!registry.TryGetValue(key, out var list))
-					registry[key] = list = json ? Load() : new List<T>();
-				return (List<T>)list;
+			lock (ListRegistry.Lists) {
+				if (!ListRegistry.Lists.TryGetValue(group, out var list))
+					ListRegistry.Lists[group] = list = Load();
+				items = (List<T>)list;
 			}
 		}
 
-		protected virtual List<T> Load() => new List<T>();
+		protected virtual List<T> Load()
+		{
+			var data = new SimpleStorage(group).Get("items");
+			return data == null ? new List<T>() : (List<T>)new BinaryFormatter().Deserialize(new MemoryStream(Convert.FromBase64String(data)));
+		}
 
-		protected virtual void Save() { }
+		protected virtual void Save()
+		{
+			var stream = new MemoryStream();
+			new BinaryFormatter().Serialize(stream, items);
+			new SimpleStorage(group).Put("items", Convert.ToBase64String(stream.ToArray()));
+		}
 
 		int IndexOf(string id) => items.FindIndex(i => i.Id == id);
 

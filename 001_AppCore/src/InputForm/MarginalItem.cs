@@ -12,6 +12,7 @@ namespace AppCore.InputForm
 	/// A small note row whose text is the item name, shown red while ShowsError is set and gray
 	/// otherwise.
 	/// </summary>
+	[Serializable]
 	public class MarginalItem : FormItem
 	{
 		public bool ShowsError;

@@ -54,10 +54,11 @@ namespace App.Tests.Jobs
             return Screen;
         }
 
-        /// <summary>Quits the app and starts it again on the same data folder.</summary>
-        public void Restart()
+        /// <summary>Quits the app and starts it again on the same data folder, doing whileStopped in between.</summary>
+        public void Restart(Action whileStopped = null)
         {
             Emulator.Shutdown();
+            whileStopped?.Invoke();
             Host.Program.Start(DataDir);
             Screen = Do("look");
         }
@@ -71,21 +72,29 @@ namespace App.Tests.Jobs
         }
     }
 
-    /// <summary>The dispatcher stand-in on a free port of 127.0.0.1, the app's test dispatcher pointed at it.</summary>
+    /// <summary>
+    /// The dispatcher stand-in on a free port of 127.0.0.1, the app's test dispatcher pointed at it; its state file
+    /// lets it start again after a stop.
+    /// </summary>
     public sealed class TestDispatcher : IDisposable
     {
-        public readonly Dispatcher.DispatcherServer Server;
+        readonly string statePath = Path.Combine(Path.GetTempPath(), "rind-dispatcher-" + Guid.NewGuid().ToString("N") + ".json");
+        public Dispatcher.DispatcherServer Server { get; private set; }
 
         public TestDispatcher(string masterData = null)
         {
-            Server = Dispatcher.DispatcherServer.Start(0, masterData ?? File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "assets", "test-data.json")));
+            Server = Dispatcher.DispatcherServer.Start(0, masterData ?? File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "assets", "test-data.json")), statePath);
             Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", Server.BaseAddress);
         }
+
+        /// <summary>Starts the stopped dispatcher again on its port, with its devices, pairings and queue.</summary>
+        public void Restart() => Server = Dispatcher.DispatcherServer.Start(Server.Port, Server.ManagementDataJson, statePath);
 
         public void Dispose()
         {
             Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", null);
             Server.Stop();
+            File.Delete(statePath);
         }
     }
 }

@@ -91,7 +91,7 @@ namespace App.Tests.Jobs
         }
 
         [Fact]
-        public void Job4And6_PairedASentBrunstArrivesAtTheDispatcherAndPullToRefreshGivesItsMessage()
+        public void Job4And6_PairedABrunstSentWhileTheDispatcherIsDownOutlastsARestartAndArrivesOnceAndPullToRefreshGivesItsMessage()
         {
             using (var dispatcher = new TestDispatcher())
             {
@@ -107,9 +107,14 @@ namespace App.Tests.Jobs
                         refreshed = app.WaitFor("[toast]");
                     Assert.Matches(@"\[toast\] (Keine neuen Stammdaten vorhanden|Neue Stammdaten wurden geladen)", refreshed);
 
+                    server.Stop();
                     SendBrunst(app);
+                    app.WaitFor("[image nachricht_versenden] | Brunst | Kuh: 110");
+                    app.Restart(dispatcher.Restart);
+                    app.Do("tap Letzte Buchungen");
                     app.WaitFor("[image nachricht_versandt] | Brunst | Kuh: 110");
-                    var upload = server.Uploads.Single();
+                    Assert.Empty(server.Uploads);
+                    var upload = dispatcher.Server.Uploads.Single();
                     Assert.Equal("TierBrDokumentation", upload.ContentId);
                     Assert.Contains("\"TierId\":7", upload.Content);
                     Assert.Equal(new[] { server.DesktopId }, upload.ReceiverIds);
