@@ -20,8 +20,8 @@ namespace PerpetualEngine.Storage
 		}
 	}
 
-	/// <summary>Keeps its items binary serialized (base64) under the key "items" of its SimpleStorage group; they are
-	/// read on first use after a start, so their types are [Serializable].</summary>
+	/// <summary>Keeps its items binary serialized (base64, so their types are [Serializable]) under the key "items" of
+	/// its SimpleStorage group, and reads them on first use after a start.</summary>
 	public class PersistentList<T> : IEnumerable<T> where T : IIdentifiable
 	{
 		protected readonly string group;
