@@ -9,6 +9,8 @@
 //   date DD.MM.YYYY          pick a date in the open date dialog
 //   back | home | refresh    the back key, the action bar's home button, pull to refresh
 //   grant PERMISSION         allow the app a permission (e.g. android.permission.WRITE_EXTERNAL_STORAGE), as in its settings
+//   position LAT,LON         the device reports this position
+//   pan LAT,LON              drag the shown map there
 //   wait SECONDS | quit
 using System;
 using System.Globalization;
@@ -16,6 +18,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Android.StandIn;
+using PerpetualEngine.Location;
 
 namespace Host
 {
@@ -85,12 +88,17 @@ namespace Host
                 case "home": Emulator.SelectOptionsItem(Android.Resource.Id.Home); break;
                 case "refresh": Emulator.Run(Screen.Refresh); break;
                 case "grant": Emulator.GrantedPermissions.Add(argument); break;
+                case "position": SimpleLocationManager.SetLocation(Coordinate(argument, 0), Coordinate(argument, 1)); break;
+                case "pan": Emulator.PanMap(Emulator.GoogleMaps.Last(), Coordinate(argument, 0), Coordinate(argument, 1)); break;
                 case "wait": Thread.Sleep(TimeSpan.FromSeconds(double.Parse(argument, CultureInfo.InvariantCulture))); break;
                 default: return "! unknown command: " + command;
             }
             Settle();
             return Screen.Look();
         }
+
+        /// <summary>The latitude (0) or longitude (1) of "LAT,LON".</summary>
+        static double Coordinate(string argument, int index) => double.Parse(argument.Split(',')[index], CultureInfo.InvariantCulture);
 
         /// <summary>The pause after each settling round (tests that run many commands may shorten it).</summary>
         public static int SettleMilliseconds = 250;

@@ -7,7 +7,6 @@ using AppCore.Geo;
 using AppCore.InputForm;
 using AppCore.Map;
 using ManagementBase;
-using PerpetualEngine.Location;
 using Xunit;
 using ManagementBase.Data;
 using Newtonsoft.Json;
@@ -107,13 +106,11 @@ namespace App.Tests.Jobs
                 app.Do("home");
                 app.Do("tap Weiden");
                 Assert.Contains("polygons: 0", app.Do("tap {icon_location}"));
-                SimpleLocationManager.SetLocation(52.5, 7.7);
+                app.Do("position 52.5,7.7");
                 Assert.Contains("[map satellite 52.5,7.7 zoom 17]", app.Do("wait 5.5"));
 
-                Emulator.PanMap(Emulator.GoogleMaps.Single(), 51, 7);
-                SimpleLocationManager.SetLocation(52.6, 7.8);
-                app.Do("wait 5.5");
-                SimpleLocationManager.SetLocation(52.7, 7.9);
+                app.Do("pan 51,7");
+                app.Do("position 52.7,7.9");
                 Assert.Contains("[map satellite 51,7 zoom 17]", app.Do("wait 5.5"));
             }
         }
