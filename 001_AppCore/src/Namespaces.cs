@@ -3,4 +3,3 @@ namespace AppCore.Diagnostics { internal static class Placeholder { } }
 namespace AppCore.Logic.Network { internal static class Placeholder { } }
 namespace AppCore.Picker { internal static class Placeholder { } }
 namespace AppCore.Notifications { internal static class Placeholder { } }
-namespace AppCore.Screens { internal static class Placeholder { } }

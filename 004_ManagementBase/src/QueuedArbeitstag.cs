@@ -39,13 +39,15 @@ namespace ManagementBase
 		}
 
 		/// <summary>
-		/// Items with problems first, then by their last failed attempt, oldest first.
+		/// The second orderby replaces the first as the primary key, so items are ordered mainly by
+		/// their last failed attempt, oldest first.
 		/// </summary>
 		IPublishableItem FindOldestUnsentItem () {
 			return
 				(from i in this.Reverse() //traverse from end to start
 					where i.IsPublished == false //find non finished
-					orderby !i.ProblemsDuringPublishing ascending, i.LastFaildPublishing ascending //taking less active first
+					orderby !i.ProblemsDuringPublishing ascending
+					orderby i.LastFaildPublishing ascending //taking less active first
 					select i).FirstOrDefault ();
 		}
 

@@ -58,8 +58,6 @@ namespace AndroidX.Fragment.App {
 		public View View { get; internal set; }
 		public string Tag { get; internal set; }
 		public int Id => ContainerId;
-		public bool IsAdded => Manager != null;
-		public bool IsResumed => FragState == 2;
 		public FragmentManager FragmentManager => Manager;
 		public FragmentManager ChildFragmentManager => Child ??= new FragmentManager(null, this);
 	}
@@ -95,10 +93,6 @@ namespace AndroidX.Fragment.App {
 		bool HostResumed => parent != null ? parent.FragState == 2 : activity.State == LifeState.Resumed;
 
 		public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-		public IList<Fragment> Fragments => Added.ToList();
-		public Fragment FindFragmentByTag(string tag) => Added.FirstOrDefault(f => f.Tag == tag);
-		public Fragment FindFragmentById(int id) => Added.LastOrDefault(f => f.ContainerId == id);
-		public bool ExecutePendingTransactions() { ExecPending(); return true; }
 
 		internal void Enqueue(List<Action> ops) {
 			lock (pending)
@@ -233,8 +227,6 @@ namespace AndroidX.Fragment.App {
 		public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { ops.Add(() => manager.DoReplace(containerViewId, fragment, tag)); return this; }
 		public FragmentTransaction Remove(Fragment fragment) { ops.Add(() => manager.DoRemove(fragment)); return this; }
 		public int Commit() { manager.Enqueue(ops); return 0; }
-		public int CommitAllowingStateLoss() => Commit();
-		public void CommitNow() { manager.Enqueue(ops); manager.ExecPending(); }
 	}
 }
 
@@ -258,7 +250,6 @@ namespace AndroidX.DrawerLayout.Widget {
 		public event EventHandler<DrawerClosedEventArgs> DrawerClosed;
 
 		public void AddDrawerListener(IDrawerListener listener) => listeners.Add(listener);
-		public void RemoveDrawerListener(IDrawerListener listener) => listeners.Remove(listener);
 		public void SetScrimColor(int color) => ScrimColor = color;
 		public bool IsDrawerOpen(int drawerGravity) => open;
 
@@ -375,7 +366,6 @@ namespace AndroidX.Core.Text {
 	/// The HTML becomes plain text: tags dropped, <br> and paragraphs as line breaks, entities decoded.
 	public static class HtmlCompat {
 		public const int FromHtmlModeLegacy = 0;
-		public const int FromHtmlModeCompact = 63;
 
 		public static Android.Text.ISpanned FromHtml(string source, int flags) {
 			var text = Regex.Replace(source ?? "", @"\s+", " ");

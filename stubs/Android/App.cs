@@ -76,8 +76,6 @@ namespace Android.App {
 		public Application Application => Emulator.Application;
 		public MenuInflater MenuInflater => new MenuInflater(this);
 		public LayoutInflater LayoutInflater => LayoutInflater.From(this);
-		public bool IsFinishing => Finishing;
-		public bool IsDestroyed => State == LifeState.Destroyed;
 
 		public void SetContentView(int layoutResID) {
 			Decor.RemoveAllViews();
@@ -170,7 +168,6 @@ namespace Android.App {
 		public virtual StartCommandResult OnStartCommand(Intent intent, [GeneratedEnum] StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
 		public abstract IBinder OnBind(Intent intent);
 		public virtual void OnDestroy() { }
-		public void StopSelf() => Emulator.StopService(new Intent(this, GetType()));
 	}
 
 	/// A dialog is recorded in Emulator.Dialogs while it is showing.
@@ -329,7 +326,6 @@ namespace Android.App {
 			public Builder SetChannelId(string channelId) { n.ChannelId = channelId; return this; }
 			public Builder SetDefaults(NotificationDefaults defaults) => this;
 			public Builder SetOnlyAlertOnce(bool onlyAlertOnce) => this;
-			public Builder SetAutoCancel(bool autoCancel) => this;
 			public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
 			public Notification Build() => n;
 		}

@@ -94,12 +94,9 @@ namespace Android.Content {
 		public Intent PutExtra(string name, int value) { Extras.Map[name] = value; return this; }
 		public Intent PutExtra(string name, IParcelable value) { Extras.Map[name] = value; return this; }
 		public bool HasExtra(string name) => Extras.Map.ContainsKey(name);
-		public string GetStringExtra(string name) => Extras.GetString(name);
-		public bool GetBooleanExtra(string name, bool defaultValue) => Extras.Map.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
 		public Java.Lang.Object GetParcelableExtra(string name) => Extras.Map.TryGetValue(name, out var v) ? v as Java.Lang.Object : null;
 		public Intent AddFlags(ActivityFlags flags) { Flags |= flags; return this; }
 		public Intent SetType(string type) { Type = type; return this; }
-		public Intent SetData(Android.Net.Uri data) { Data = data; return this; }
 
 		public static Intent CreateChooser(Intent target, string title) =>
 			new Intent(ActionChooser).PutExtra(ExtraIntent, target).PutExtra(ExtraTitle, title);

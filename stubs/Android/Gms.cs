@@ -59,7 +59,6 @@ namespace Android.Gms.Maps {
 	public static class CameraUpdateFactory {
 		public static CameraUpdate NewLatLng(LatLng latLng) => new CameraUpdate(c => new CameraPosition(latLng, c.Zoom));
 		public static CameraUpdate NewLatLngZoom(LatLng latLng, float zoom) => new CameraUpdate(c => new CameraPosition(latLng, zoom));
-		public static CameraUpdate ZoomTo(float zoom) => new CameraUpdate(c => new CameraPosition(c.Target, zoom));
 
 		public static CameraUpdate NewLatLngBounds(LatLngBounds bounds, int padding) => new CameraUpdate(c => {
 			var lonSpan = Math.Max(bounds.Northeast.Longitude - bounds.Southwest.Longitude, 1e-9);
@@ -81,13 +80,10 @@ namespace Android.Gms.Maps {
 		public VisibleRegion VisibleRegion { get; }
 	}
 
-	/// Records what the app sets; Emulator.TapMap, TapMarker and MoveMyLocation raise its events.
+	/// Records what the app sets; Emulator.MoveMyLocation raises its location event.
 	public class GoogleMap : Java.Lang.Object {
-		public const int MapTypeNone = 0;
 		public const int MapTypeNormal = 1;
 		public const int MapTypeSatellite = 2;
-		public const int MapTypeTerrain = 3;
-		public const int MapTypeHybrid = 4;
 		internal const double WidthDp = 360, HeightDp = 560;
 
 		internal GoogleMap(GoogleMapOptions options) {
@@ -137,7 +133,6 @@ namespace Android.Gms.Maps {
 		}
 
 		public void SetOnMarkerClickListener(IOnMarkerClickListener listener) => MarkerClickListener = listener;
-		internal void Tap(LatLng point) => MapClick?.Invoke(this, new MapClickEventArgs(point));
 
 		internal void MoveMyLocation(Android.Locations.Location location) {
 			if (MyLocationEnabled)

@@ -22,7 +22,6 @@ namespace Android.Graphics {
 		public byte R => (byte)(argb >> 16);
 		public byte G => (byte)(argb >> 8);
 		public byte B => (byte)argb;
-		public int ToArgb() => argb;
 		public static implicit operator int(Color c) => c.argb;
 		public override string ToString() => "#" + ((uint)argb).ToString("X8");
 	}
@@ -120,8 +119,6 @@ namespace Android.Graphics {
 		public Canvas(Bitmap bitmap) { }
 		public void DrawText(string text, float x, float y, Paint paint) { }
 		public void DrawColor(Color color) { }
-		public void DrawRect(float left, float top, float right, float bottom, Paint paint) { }
-		public void DrawCircle(float cx, float cy, float radius, Paint paint) { }
 		public int Save() => ++saves;
 		public void Restore() => saves--;
 	}

@@ -14,10 +14,7 @@ namespace Android.OS {
 		internal readonly Dictionary<string, object> Map = new Dictionary<string, object>();
 		public void PutInt(string key, int value) => Map[key] = value;
 		public void PutString(string key, string value) => Map[key] = value;
-		public void PutBoolean(string key, bool value) => Map[key] = value;
 		public string GetString(string key) => Map.TryGetValue(key, out var v) ? v as string : null;
-		public int GetInt(string key) => Map.TryGetValue(key, out var v) && v is int i ? i : 0;
-		public bool GetBoolean(string key) => Map.TryGetValue(key, out var v) && v is bool b && b;
 		public bool ContainsKey(string key) => Map.ContainsKey(key);
 	}
 
@@ -117,7 +114,6 @@ namespace Android.Locations {
 
 	public class LocationManager : Java.Lang.Object {
 		public const string GpsProvider = "gps";
-		public const string NetworkProvider = "network";
 		public bool IsProviderEnabled(string provider) => true;
 	}
 }

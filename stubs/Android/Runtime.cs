@@ -29,7 +29,6 @@ namespace Android {
 		public sealed class Permission {
 			public const string AccessFineLocation = "android.permission.ACCESS_FINE_LOCATION";
 			public const string AccessCoarseLocation = "android.permission.ACCESS_COARSE_LOCATION";
-			public const string WriteExternalStorage = "android.permission.WRITE_EXTERNAL_STORAGE";
 		}
 	}
 

@@ -61,7 +61,6 @@ namespace Android.Views {
 		public int BackgroundResource { get; private set; }
 		public View RootView => Parent is View p ? p.RootView : this;
 		public bool IsShown => Visibility == ViewStates.Visible && (Parent == null || ((View)Parent).IsShown);
-		public bool IsFocused => focused == this;
 
 		public event EventHandler Click;
 		public event EventHandler<FocusChangeEventArgs> FocusChange;
@@ -71,8 +70,6 @@ namespace Android.Views {
 		public void SetPadding(int left, int top, int right, int bottom) { PaddingLeft = left; PaddingTop = top; PaddingRight = right; PaddingBottom = bottom; }
 		public void DestroyDrawingCache() { }
 		public void ClearAnimation() { }
-		public void Invalidate() { }
-		public void RequestLayout() { }
 		public bool Post(Action action) { Emulator.Post(action); return true; }
 
 		public virtual bool PerformClick() {
@@ -138,7 +135,6 @@ namespace Android.Views {
 
 		public int ChildCount => children.Count;
 		public View GetChildAt(int index) => index >= 0 && index < children.Count ? children[index] : null;
-		public int IndexOfChild(View child) => children.IndexOf(child);
 		public void AddView(View child) => AddView(child, -1, child.LayoutParameters ?? GenerateDefaultLayoutParams());
 		public void AddView(View child, int index) => AddView(child, index, child.LayoutParameters ?? GenerateDefaultLayoutParams());
 		public void AddView(View child, LayoutParams @params) => AddView(child, -1, @params);
@@ -156,7 +152,6 @@ namespace Android.Views {
 				view.Parent = null;
 		}
 
-		public void RemoveViewAt(int index) => RemoveView(children[index]);
 
 		public void RemoveAllViews() {
 			foreach (var child in children)
@@ -196,7 +191,6 @@ namespace Android.Views {
 			public int TopMargin { get; set; }
 			public int RightMargin { get; set; }
 			public int BottomMargin { get; set; }
-			public void SetMargins(int left, int top, int right, int bottom) { LeftMargin = left; TopMargin = top; RightMargin = right; BottomMargin = bottom; }
 		}
 	}
 

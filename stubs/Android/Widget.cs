@@ -41,12 +41,10 @@ namespace Android.Widget {
 				AfterTextChanged?.Invoke(this, new AfterTextChangedEventArgs(new CharSequence(text.ToString())));
 			}
 		}
-		public string Hint { get; set; }
 		public Typeface Typeface { get; set; }
 		public float TextSize { get; set; } = 14f;
 		public TextUtils.TruncateAt Ellipsize { get; set; }
 		public InputTypes InputType { get; set; }
-		public ImeAction ImeOptions { get; set; }
 		public GravityFlags Gravity { get; set; }
 		public int CurrentTextColor { get; private set; } = Color.Black;
 		public bool SingleLine { get; private set; }
@@ -115,9 +113,7 @@ namespace Android.Widget {
 		public ImageView(Context context) : base(context) { }
 		public ImageView(Context context, IAttributeSet attrs) : base(context, attrs) { }
 		public int ImageResource { get; private set; }
-		public Bitmap ImageBitmap { get; private set; }
 		public void SetImageResource(int resId) => ImageResource = resId;
-		public void SetImageBitmap(Bitmap bm) => ImageBitmap = bm;
 	}
 
 	public class LinearLayout : ViewGroup {
@@ -181,7 +177,6 @@ namespace Android.Widget {
 		public virtual void RegisterDataSetObserver(DataSetObserver observer) => observers.Add(observer);
 		public virtual void UnregisterDataSetObserver(DataSetObserver observer) => observers.Remove(observer);
 		public void NotifyDataSetChanged() { foreach (var o in observers.ToList()) o.OnChanged(); }
-		public void NotifyDataSetInvalidated() { foreach (var o in observers.ToList()) o.OnInvalidated(); }
 	}
 
 	public abstract class AdapterView : ViewGroup {
@@ -349,13 +344,6 @@ namespace Android.Widget {
 		public event EventHandler<StopTrackingTouchEventArgs> StopTrackingTouch;
 
 		internal override void OnProgressChanged(bool fromUser) => ProgressChanged?.Invoke(this, new ProgressChangedEventArgs(this, Progress, fromUser));
-
-		/// A finger drags the thumb to progress and lets go.
-		internal void Drag(int progress) {
-			StartTrackingTouch?.Invoke(this, new StartTrackingTouchEventArgs(this));
-			SetProgress(progress, true);
-			StopTrackingTouch?.Invoke(this, new StopTrackingTouchEventArgs(this));
-		}
 
 		public class ProgressChangedEventArgs : EventArgs {
 			public ProgressChangedEventArgs(SeekBar seekBar, int progress, bool fromUser) { SeekBar = seekBar; Progress = progress; FromUser = fromUser; }

@@ -181,7 +181,7 @@ namespace AppCore.Map
             {
                 SharedApp.Screen.ShowAlertMessage(
                     Translate.PositionUnbekannt,
-                    Translate.BitteStellenSieSicherDassStandortVerwendetWerdenDarf,
+                    "Bitte stellen Sie sicher, dass die App ihren Standort verwenden darf. (Einstellungen -> Apps -> Berechtigungen)",
                     Translate.OK);
                 return true;
             }

@@ -13,11 +13,10 @@
 //   OptionsMenu, SelectOptionsItem(id) the current activity's action bar menu (id may be Android.Resource.Id.Home).
 //   Records: Toasts; Dialogs (the open ones: AlertDialog Title, Message, GetButton((int)DialogButtonType.X)
 //            .PerformClick() taps a button; DatePickerDialog.UpdateDate(y, m0, d) then the positive button picks a
-//            date); ActiveNotifications by id, TapNotification(id); Intents sent to other apps; PermissionRequests;
+//            date); ActiveNotifications by id; Intents sent to other apps; PermissionRequests;
 //            GrantedPermissions (what CheckSelfPermission and permission results report); GoogleMaps; Errors (exceptions
 //            that reached the UI loop, also raised through AndroidEnvironment.UnhandledExceptionRaiser); Logger.
-//   Gestures: PullToRefresh(layout), DragSeekBar(bar, progress), TapMap(map, lat, lon), TapMarker(marker),
-//            PanMap(map, lat, lon), MoveMyLocation(map, lat, lon).
+//   Gestures: PullToRefresh(layout), PanMap(map, lat, lon), MoveMyLocation(map, lat, lon).
 //   Shutdown()           stops the UI thread and clears all of the above, so that Boot can run again.
 using System;
 using System.Collections.Generic;
@@ -181,18 +180,7 @@ namespace Android.StandIn {
 				activity.FragmentsItemSelected(item);
 		});
 
-		public static void TapNotification(int id) => Run(() => {
-			Notification n;
-			lock (Notifications)
-				Notifications.TryGetValue(id, out n);
-			if (n?.ContentIntent != null)
-				Application.StartActivity(n.ContentIntent.Intent);
-		});
-
 		public static void PullToRefresh(SwipeRefreshLayout layout) => Run(layout.Pull);
-		public static void DragSeekBar(SeekBar seekBar, int progress) => Run(() => seekBar.Drag(progress));
-		public static void TapMap(GoogleMap map, double latitude, double longitude) => Run(() => map.Tap(new LatLng(latitude, longitude)));
-		public static void TapMarker(Marker marker) => Run(() => marker.Map.MarkerClickListener?.OnMarkerClick(marker));
 		public static void PanMap(GoogleMap map, double latitude, double longitude) => Run(() => map.MoveCamera(CameraUpdateFactory.NewLatLng(new LatLng(latitude, longitude))));
 		public static void MoveMyLocation(GoogleMap map, double latitude, double longitude) =>
 			Run(() => map.MoveMyLocation(new Android.Locations.Location("gps") { Latitude = latitude, Longitude = longitude }));

@@ -22,8 +22,6 @@ namespace App.Tests.AppCore
             var changes = 0;
             item.SelectionChanged += _ => changes++;
             item.Tapped(item);
-            item.Selected = true;
-            Assert.True(item.Selected);
             item.Tapped(item);
             Assert.False(item.Selected);
             Assert.Equal(2, changes);

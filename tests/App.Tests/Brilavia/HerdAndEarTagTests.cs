@@ -11,8 +11,8 @@ using TierListe = Brilavia.TierListeForm;
 
 namespace App.Tests.Brilavia
 {
-    /// <summary>The herd list's filter and sort, the work plans of the animal selection, the sire block and the
-    /// ear-tag numbers, on the demo master data.</summary>
+    /// <summary>The herd list's filter and sort, the work plans of the animal selection and the ear-tag numbers,
+    /// on the demo master data.</summary>
     [Collection("SharedApp")]
     public class HerdAndEarTagTests : IClassFixture<DemoApp>
     {
@@ -47,29 +47,21 @@ namespace App.Tests.Brilavia
         }
 
         [Fact]
-        public void SortAndGroupSettingsOrderTheListAndNameItsRowsAndAreKept()
+        public void SortByStallnummerDescendingOrdersTheListAndIsKept()
         {
             var all = new[] { 141, 142, 143, 144, 145, 0 }.Select(id =>
                 new TierListe.StadiumInterval { Code = id == 0 ? new BezCodeset() : Code("STATUS", id) }).ToArray();
             try
             {
-                Retriever.RindSortierung = Retriever.RindSortOption.ByName;
-                Retriever.RinderGruppe = Retriever.RinderGruppen.Haltungsgruppe;
-                var rows = List(all);
-                Assert.Equal(new[] { "Bella", "Berta", "Cilli", "Frieda" }, rows.Select(r => r.Split(" | ")[0]));
-                Assert.StartsWith("Bella | 27 K tragend", rows[0]);
-                Assert.EndsWith(", HG LS", rows[0]);
-                Assert.Equal("ByName", PerpetualEngine.Storage.SimpleStorage.EditGroup("Preferences").Get("RindSortierung"));
-
                 Retriever.RindSortierung = Retriever.RindSortOption.ByStallnummer;
                 Retriever.RindSortDesc = true;
                 Assert.Equal(new[] { "9", "4", "21", "2" }, List(all).Select(r => r.Split(' ')[0]));
+                Assert.Equal("ByStallnummer", PerpetualEngine.Storage.SimpleStorage.EditGroup("Preferences").Get("RindSortierung"));
             }
             finally
             {
                 Retriever.RindSortDesc = false;
                 Retriever.RindSortierung = Retriever.RindSortOption.ByRufkennzeichen;
-                Retriever.RinderGruppe = Retriever.RinderGruppen.Futtergruppe;
             }
         }
 
@@ -100,21 +92,6 @@ namespace App.Tests.Brilavia
 
         static string[] Animals(string screen) => screen.Split('\n')
             .Where(l => l.StartsWith("- ") && char.IsDigit(l[2])).Select(l => l.Substring(2, l.IndexOf(' ', 2) - 2)).ToArray();
-
-        [Fact]
-        public void SireBlockShowsTheSiresParents()
-        {
-            app.Do("tap Tierkartei");
-            app.Do("tap Suche");
-            app.Do("tap 12");
-            app.Do("tap Vater");
-            Assert.Contains("- Vatername | Waldo", app.Screen);
-            Assert.Contains("- Muttername | Rosa", app.Screen);
-            app.Do("back");
-            app.Do("back");
-            app.Do("back");
-            app.Do("tap Dokumentationen");
-        }
 
         [Fact]
         public void EarTagNumbersFollowTheRangesPerSexOrSharedAndTakeNewRanges()

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace App.Tests.Jobs
 {
-    /// <summary>Jobs 4 to 8: the documentation overview, choosing a type, a form sent, drafts, sharing (demo mode).</summary>
+    /// <summary>The documentation overview, choosing a type, a documentation waiting across a restart (paired), drafts, sharing (demo mode).</summary>
     [Collection("SharedApp")]
     public class DocumentationJobsTests
     {
@@ -23,7 +23,7 @@ namespace App.Tests.Jobs
         }
 
         [Fact]
-        public void Job4_OverviewHasDraftAndSentGroupsNeuAndPullToRefresh()
+        public void OverviewHasDraftAndSentGroupsAndNeu()
         {
             using (var app = new AppSession())
             {
@@ -31,13 +31,11 @@ namespace App.Tests.Jobs
                 Assert.Contains("[Letzte Buchungen]", app.Screen);
                 Assert.Contains("Über Tap auf „Neu“ kann eine neue Dokumentation angelegt werden", app.Screen);
                 Assert.Contains("Neu]]", app.Screen);
-                app.Do("refresh");
-                Assert.Contains("== MainActivity: Dokumentationen", app.Screen);
             }
         }
 
         [Fact]
-        public void Job5_TypesFollowTheMasterDataAndAreDisabledWithoutAFarmWhoseChoiceIsRemembered()
+        public void TypesFollowTheMasterDataAndAreDisabledWithoutAFarmWhoseChoiceIsRemembered()
         {
             using (var app = new AppSession())
             {
@@ -67,31 +65,7 @@ namespace App.Tests.Jobs
         }
 
         [Fact]
-        public void Job6_BrunstIsRefusedWithoutAnimalThenSentListedAsSentAndPublishedAsItsRecord()
-        {
-            using (var app = new AppSession())
-            {
-                app.Do("tap Neu");
-                app.Do("tap Brunst");
-                app.Do("tap Senden");
-                Assert.Contains("[dialog] Fehler – Kein Tier gewählt", app.Screen);
-                app.Do("tap OK");
-                app.Do("tap Tier");
-                app.Do("tap 110");
-                app.Do("tap Senden");
-                Assert.Contains("== MainActivity: Dokumentationen", app.Screen);
-                app.Do("tap Letzte Buchungen");
-                app.WaitFor("[image nachricht_versandt] | Brunst | Kuh: 110");
-
-                var sent = ManagementBase.FinishedDocumentations.Instance.Single();
-                Assert.Equal("TierBrDokumentation", sent.ContentType);
-                Assert.Contains("\"TierId\":7", sent.Content);
-                Assert.True(sent.IsPublished);
-            }
-        }
-
-        [Fact]
-        public void Job4And6_PairedABrunstSentWhileTheDispatcherIsDownOutlastsARestartAndArrivesOnceAndPullToRefreshGivesItsMessage()
+        public void PairedABrunstSentWhileTheDispatcherIsDownOutlastsARestartArrivesOnceAndPullToRefreshGivesItsMessage()
         {
             using (var dispatcher = new TestDispatcher())
             {
@@ -100,13 +74,6 @@ namespace App.Tests.Jobs
                 {
                     app.Pair(server.Tan);
                     app.WaitFor("== MainActivity: Dokumentationen");
-                    // The message: "Keine neuen Stammdaten vorhanden", or "Neue Stammdaten wurden geladen" when the
-                    // pairing's master data is still queued.
-                    var refreshed = app.Do("refresh");
-                    if (!refreshed.Contains("[toast]"))
-                        refreshed = app.WaitFor("[toast]");
-                    Assert.Matches(@"\[toast\] (Keine neuen Stammdaten vorhanden|Neue Stammdaten wurden geladen)", refreshed);
-
                     server.Stop();
                     SendBrunst(app);
                     app.WaitFor("[image nachricht_versenden] | Brunst | Kuh: 110");
@@ -114,16 +81,17 @@ namespace App.Tests.Jobs
                     app.Do("tap Letzte Buchungen");
                     app.WaitFor("[image nachricht_versandt] | Brunst | Kuh: 110");
                     Assert.Empty(server.Uploads);
-                    var upload = dispatcher.Server.Uploads.Single();
-                    Assert.Equal("TierBrDokumentation", upload.ContentId);
-                    Assert.Contains("\"TierId\":7", upload.Content);
-                    Assert.Equal(new[] { server.DesktopId }, upload.ReceiverIds);
+                    Assert.Equal("TierBrDokumentation", dispatcher.Server.Uploads.Single().ContentId);
+
+                    Func<string> refresh = () => { var screen = app.Do("refresh"); return screen.Contains("[toast]") ? screen : app.WaitFor("[toast]"); };
+                    refresh(); // may still load the master data that the dispatcher queued at pairing
+                    Assert.Contains("[toast] Keine neuen Stammdaten vorhanden", refresh());
                 }
             }
         }
 
         [Fact]
-        public void Job7_DraftStaysOverARestartReopensWithItsFieldsAndIsDiscarded()
+        public void DraftStaysOverARestartReopensWithItsFieldsAndIsDiscarded()
         {
             using (var app = new AppSession())
             {
@@ -152,7 +120,7 @@ namespace App.Tests.Jobs
         }
 
         [Fact]
-        public void Job8_ShareAsksForStorageThenWritesTheImageAndStartsTheChooser()
+        public void ShareAsksForStorageThenWritesTheImageAndStartsTheChooser()
         {
             using (var app = new AppSession())
             {

@@ -5,7 +5,7 @@ using Xunit;
 
 namespace App.Tests.Jobs
 {
-    /// <summary>Jobs 9 to 16: the herd (Tierkartei) and the settings, run through the host as a person would.</summary>
+    /// <summary>The herd (Tierkartei) and the settings, run through the host as a person would.</summary>
     [Collection("SharedApp")]
     public class HerdAndSettingsJobsTests
     {

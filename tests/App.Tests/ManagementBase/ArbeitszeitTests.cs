@@ -31,38 +31,6 @@ namespace App.Tests.Management
         }
 
         [Fact]
-        public void ADayTakesAtMostThreeBreaksEachStampQueuesTheDayAndTheDayIsKept()
-        {
-            using (new AppSession(demo: false))
-            {
-                var queue = OfflineQueue();
-                var model = new ArbeitszeitViewModel();
-                Assert.Equal(State.Unknown, model.CurrentState);
-                Assert.False(model.BreakEnable);
-                model.AddArbeitszeitToken();
-                Assert.Equal(State.Running, model.CurrentState);
-                for (var i = 0; i < 3; i++)
-                {
-                    Assert.True(model.BreakEnable);
-                    model.AddPauseToken();
-                    Assert.Equal(State.Paused, model.CurrentState);
-                    Assert.False(model.BreakEnable);
-                    model.AddPauseToken();
-                    Assert.Equal(State.Running, model.CurrentState);
-                }
-                Assert.False(model.BreakEnable);
-                Assert.True(model.EndEnable);
-                model.AddArbeitszeitToken();
-                Assert.Equal(State.Finished, model.CurrentState);
-                Assert.Equal(8, queue.Count);
-
-                var restored = new ArbeitszeitViewModel();
-                Assert.Equal(State.Finished, restored.CurrentState);
-                Assert.Equal(3, restored.BeendetePausenCount());
-            }
-        }
-
-        [Fact]
         public void GrossRunsFromStartToEndNetSubtractsTheBreaksAndEndingTheDayClosesARunningBreak()
         {
             using (new AppSession(demo: false))

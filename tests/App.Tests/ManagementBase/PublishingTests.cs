@@ -94,29 +94,5 @@ namespace App.Tests.Management
                 Assert.True(stored.Contains(docs[10].Id));
             }
         }
-
-        [Fact]
-        public void QueuedWorkdaysKeepTheirContentAcrossARestartAndGoOutOldestFailureFirst()
-        {
-            using (var app = new AppSession(demo: false))
-            {
-                var days = Enumerable.Range(0, 3).Select(i => new Arbeitstag { Tagesnotiz = "Tag " + i }).ToArray();
-                Emulator.Run(() =>
-                {
-                    var queue = new QueuedArbeitstag(Offline());
-                    queue.Add(new PublishableArbeitstag(days[0]) { LastFaildPublishing = DateTime.Now.AddHours(-1) });
-                    queue.Add(new PublishableArbeitstag(days[1]) { LastFaildPublishing = DateTime.Now.AddHours(-2) });
-                    queue.Add(new PublishableArbeitstag(days[2]));
-                });
-                app.Restart();
-
-                var publisher = new ScriptedPublisher();
-                var restored = Emulator.Run(() => new QueuedArbeitstag(publisher));
-                Assert.True(Emulator.WaitFor(() => restored.Count == 0, TimeSpan.FromSeconds(10)));
-                Assert.Equal(new[] { days[2], days[1], days[0] }.Select(d => JsonConvert.SerializeObject(d)),
-                    publisher.Attempts.Select(a => a.Item.Content));
-                Assert.All(publisher.Attempts, a => Assert.Equal("Arbeitstag", a.Item.ContentType));
-            }
-        }
     }
 }

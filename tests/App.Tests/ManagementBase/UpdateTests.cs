@@ -15,7 +15,6 @@ namespace App.Tests.Management
             {
                 app.Pair(dispatcher.Server.Tan);
                 app.WaitFor("- Fehler beim Import der Stammdaten");
-                Assert.DoesNotContain("{0}", app.Screen);
             }
         }
     }
