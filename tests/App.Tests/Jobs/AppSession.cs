@@ -33,7 +33,7 @@ namespace App.Tests.Jobs
         public string Do(string command) => Screen = Host.Program.Execute(command);
 
         /// <summary>From the disclaimer of a first start: pairs through the test dispatcher with the TAN.</summary>
-        public void Pair(int tan)
+        public void Pair(long tan)
         {
             Do("tap Ich habe");
             Do("tap Weiter");

@@ -101,7 +101,7 @@ namespace App.Tests.Jobs
                 Assert.Contains("[dialog] Position unbekannt", app.Do("tap {icon_location}"));
                 app.Do("tap OK");
 
-                Emulator.GrantedPermissions.Add(Android.Manifest.Permission.AccessFineLocation);
+                app.Do("grant " + Android.Manifest.Permission.AccessFineLocation);
                 app.Do("tap Dokumentationen");
                 app.Do("home");
                 app.Do("tap Weiden");

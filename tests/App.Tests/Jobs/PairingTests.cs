@@ -1,9 +1,5 @@
 using System;
-using System.Diagnostics;
-using System.IO;
-using System.Threading;
 using Android.StandIn;
-using Dispatcher;
 using Xunit;
 
 namespace App.Tests.Jobs
@@ -14,20 +10,12 @@ namespace App.Tests.Jobs
         [Fact]
         public void WrongTanIsRefusedRightTanPairsGetsMasterDataUploadsNotifiesNewDataAndStaysPairedAfterRestart()
         {
-            var data = File.ReadAllText(Path.Combine(Emulator.BaseDirectory, "assets", "test-data.json"));
-            var server = DispatcherServer.Start(0, data);
-            Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", server.BaseAddress);
-            try
+            using (var dispatcher = new TestDispatcher())
             {
+                var server = dispatcher.Server;
                 using (var app = new AppSession(demo: false))
                 {
-                    app.Do("tap Ich habe");
-                    app.Do("tap Weiter");
-                    app.WaitFor("[Kopplung starten]");
-                    app.Do("refresh");
-                    app.Do("tap Testdrehscheibe");
-                    app.Do("enter TAN = 3000000000");
-                    app.Do("tap Kopplung starten");
+                    app.Pair(3000000000);
                     Assert.Contains("Fehlerhafte TAN, bitte erneut eingeben.", app.Screen);
                     app.Do("enter TAN = " + (server.Tan == 111111 ? 222222 : 111111));
                     app.Do("tap Kopplung starten");
@@ -48,27 +36,20 @@ namespace App.Tests.Jobs
                     app.Do("tap Kommentar");
                     app.Do("tap Tier unruhig");
                     app.Do("tap Senden");
-                    var watch = Stopwatch.StartNew();
-                    while (server.Uploads.Count == 0 && watch.Elapsed < TimeSpan.FromSeconds(15))
-                        Thread.Sleep(200);
+                    Emulator.WaitFor(() => server.Uploads.Count > 0, TimeSpan.FromSeconds(15));
                     var upload = Assert.Single(server.Uploads);
                     Assert.Equal("TierKomDokumentation", upload.ContentId);
                     Assert.Equal(server.Phones[0], upload.SenderId);
                     Assert.Equal(new[] { server.DesktopId }, upload.ReceiverIds);
                     Assert.Contains("\"Id_Bez_Kom\":111", upload.Content);
 
-                    server.QueueManagementData(data);
+                    server.QueueManagementData(server.ManagementDataJson);
                     app.WaitFor("Neue Stammdaten geladen");
 
                     app.Restart();
                     app.WaitFor("== MainActivity: Dokumentationen");
                     Assert.DoesNotContain("Kopplung", app.Screen);
                 }
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("STAGING_DISPATCHER_URL", null);
-                server.Stop();
             }
         }
     }
