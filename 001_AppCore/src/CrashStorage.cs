@@ -29,9 +29,16 @@ namespace AppCore
 		{
 			get
 			{
-				// The whole file is read on every access. A missing or unreadable file counts as
-				// an empty list.
-				return JsonConvert.DeserializeObject<List<CrashData>>(LoadString());
+				// The whole file is read on every access. A missing, unreadable, empty or truncated
+				// file counts as an empty list.
+				try
+				{
+					return JsonConvert.DeserializeObject<List<CrashData>>(LoadString()) ?? new List<CrashData>();
+				}
+				catch (JsonException)
+				{
+					return new List<CrashData>();
+				}
 			}
 			set
 			{

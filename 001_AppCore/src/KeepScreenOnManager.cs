@@ -55,7 +55,7 @@ namespace AppCore
 			await androidScreen.IsMainActivityNotNullAsync();
 			MainActivity mainActivity = androidScreen.MainActivity;
 
-			UIThread.Run(() => {
+			await UIThread.Run(() => {
 				mainActivity.Window.ClearFlags(WindowManagerFlags.KeepScreenOn);
 			});
 		}

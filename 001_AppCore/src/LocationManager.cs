@@ -57,7 +57,11 @@ namespace AppCore
 				return;
 			}
 
+			// Removed first, so the handler is never added twice; Init restarts the updates that a
+			// Stop ended.
+			locationManager.LocationUpdated -= OnNewPosition;
 			locationManager.LocationUpdated += OnNewPosition;
+			Init(activity);
 		}
 
 		private static void OnNewPosition()

@@ -33,9 +33,10 @@ namespace AppCore {
 			notification.SetCategory(AndroidNotification.CategoryEvent);
 
 			// Below API 24 the app name is set as the title explicitly; newer versions show it in
-			// the header.
+			// the header. The label is read through the package manager, as a label from a string
+			// resource leaves NonLocalizedLabel null.
 			if ((int)Build.VERSION.SdkInt < 24) {
-				notification.SetContentTitle(appInfo.NonLocalizedLabel);
+				notification.SetContentTitle(context.PackageManager.GetApplicationLabel(appInfo));
 			}
 			// From API 26 sound and vibration come from the "standard" channel created in Init, so
 			// Init must run before the first Schedule.
@@ -81,7 +82,7 @@ namespace AppCore {
 			}
 
 			if (deepLink != null) {
-				AddDeepLinkToPlannedDocumentation(notification, deepLink);
+				AddDeepLinkToPlannedDocumentation(notification, deepLink, id);
 			}
 
 			if (showToast) {
@@ -118,22 +119,23 @@ namespace AppCore {
 			}
 		}
 
-		static void AddDeepLinkToPlannedDocumentation(AndroidNotification.Builder notification, string deepLink) {
+		static void AddDeepLinkToPlannedDocumentation(AndroidNotification.Builder notification, string deepLink, int id) {
 			// Without a current activity there is no target for the intent, so the notification
 			// gets no tap action.
 			if (SharedApp.CurrentActivity == null) {
 				return;
 			}
 
-			// API 31+ requires an explicit mutability flag on pending intents.
-			var flags = (int)Build.VERSION.SdkInt >= 31 ? PendingIntentFlags.Immutable | PendingIntentFlags.OneShot : PendingIntentFlags.OneShot;
+			// API 31+ requires an explicit mutability flag on pending intents. UpdateCurrent puts the
+			// new link into a pending intent that already exists for this notification's id.
+			var flags = ((int)Build.VERSION.SdkInt >= 31 ? PendingIntentFlags.Immutable | PendingIntentFlags.OneShot : PendingIntentFlags.OneShot) | PendingIntentFlags.UpdateCurrent;
 
 			var intent = new Intent(SharedApp.Context, SharedApp.CurrentActivity.GetType());
 			// The deep link travels as the "Open" extra for the activity to read when it starts.
 			intent.PutExtra("Open", deepLink);
-			// Request code 0 is shared, so a later deep link can replace the intent held by an
-			// earlier pending one.
-			notification.SetContentIntent(PendingIntent.GetActivity(SharedApp.Context, 0, intent, flags));
+			// The notification's id is the request code, so each notification keeps its own deep
+			// link.
+			notification.SetContentIntent(PendingIntent.GetActivity(SharedApp.Context, id, intent, flags));
 		}
 	}
 }

@@ -130,6 +130,7 @@ namespace Android.Webkit {
 		public string Data { get; private set; }
 		public string BaseUrl { get; private set; }
 		public void ClearCache(bool includeDiskFiles) { }
+		public void Destroy() { }
 		public void LoadUrl(string url) { Url = url; Data = null; }
 		public void LoadDataWithBaseURL(string baseUrl, string data, string mimeType, string encoding, string historyUrl) {
 			BaseUrl = baseUrl; Data = data; Url = historyUrl;

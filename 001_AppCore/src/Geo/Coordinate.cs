@@ -18,7 +18,7 @@ namespace AppCore.Geo
         /// <summary>
         /// Spherical law of cosines great-circle distance in metres: the degree arc times 60 nm,
         /// times 1.1515 miles, times 1.609344 km, times 1000. Rounding can push the cosine just
-        /// above 1 for identical points, making Acos return NaN.
+        /// above 1 for identical points, so it is capped at 1 to give 0 instead of NaN.
         /// </summary>
         public double DistanceTo(Coordinate c)
         {
@@ -30,7 +30,7 @@ namespace AppCore.Geo
 			//arccos(sin(lat1)·sin(lat2)+cos(lat1)·cos(lat2)·cos(delta)))
 			double dist = Math.Sin(deg2rad(Latitude)) * Math.Sin(deg2rad(c.Latitude)) + Math.Cos(deg2rad(Latitude)) * Math.Cos(deg2rad(c.Latitude)) * Math.Cos(deg2rad(theta));
 
-			dist = Math.Acos(dist);
+			dist = Math.Acos(Math.Min(dist, 1));
 			dist = rad2deg(dist);
 			dist = dist * 60 * 1.1515;
 

@@ -44,7 +44,7 @@ namespace AppCore.Geo
 
 
                     //Breite und Höhe des BoundingBox wird in Metern angegeben.
-					boundingBox = new Box(center, checked((int)corner.DistanceTo(new Coordinate(maxLatitude, minLongitude))), checked((int)corner2.DistanceTo(new Coordinate(minLatitude, maxLongitude))));
+					boundingBox = new Box(center, checked((int)corner.DistanceTo(new Coordinate(maxLatitude, minLongitude))), checked((int)corner2.DistanceTo(new Coordinate(maxLatitude, minLongitude))));
                 }
 
                 return boundingBox;
@@ -115,7 +115,8 @@ namespace AppCore.Geo
                 j = i;
             }
 
-            return c;
+            // A point inside a hole lies outside the polygon.
+            return c && !Holes.Any(hole => new Polygon(hole).Contains(location));
         }
 
 

@@ -185,8 +185,8 @@ namespace AppCore.InputForm
 			}
 
 			/// <summary>
-			/// Removes the handlers before the fields are cleared, because the unsubscription needs
-			/// the item and the layouts.
+			/// Removes the handlers before the item is cleared, because the unsubscription needs
+			/// it. The layouts stay, so the connector can be attached to another item.
 			/// </summary>
 			protected override void Detach()
 			{
@@ -195,11 +195,6 @@ namespace AppCore.InputForm
 				leftDateLayout.Click -= LeftDateClicked;
 				rightDateLayout.Click -= RightDateClicked;
 
-				leftDateLayout = null;
-				rightDateLayout = null;
-
-				layout = null;
-				centerView = null;
 				doubleDateItem = null;
 			}
 

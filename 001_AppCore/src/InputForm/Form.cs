@@ -131,6 +131,8 @@ namespace AppCore.InputForm
             }
             formStack.Push(newRoot);
             UpdateMenu(oldRoot, newRoot);
+            // The new menu entry is marked when its history is the active one.
+            HistoryChanged();
             OnReplace(oldRoot, newRoot);
             formStack.Peek().Enter();
             if (History == formStack)

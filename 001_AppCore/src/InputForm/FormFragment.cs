@@ -161,15 +161,21 @@ namespace AppCore.InputForm
 			refresher.Refresh += async (_, _) =>
 			{
 				// Only a non-null message is shown. The delay keeps the spinner up for a moment
-				// after the toast, and the spinner always stops at the end.
-				if (await Form.OnRefresh() is { } message) {
-					try {
-						// The toast can fail when the fragment has no activity any more; that
-						// error is ignored so that refreshing still stops.
-						Toast.MakeText(Activity, message, ToastLength.Short).Show();
+				// after the toast, and the spinner always stops at the end, also when the refresh
+				// fails.
+				try {
+					if (await Form.OnRefresh() is { } message) {
+						try {
+							// The toast can fail when the fragment has no activity any more; that
+							// error is ignored so that refreshing still stops.
+							Toast.MakeText(Activity, message, ToastLength.Short).Show();
+						}
+						catch (Exception) {}
+						await Task.Delay(1000);
 					}
-					catch (Exception) {}
-					await Task.Delay(1000);
+				}
+				catch (Exception e) {
+					Report.Warning("FormFragment.Refresh", e);
 				}
 				refresher.Refreshing = false;
 			};

@@ -95,11 +95,17 @@ namespace AppCore.InputForm
                
                 this.UpdateName(this.item.Name);
                 // An empty headline collapses to at most 20 dp. For example, a density of 2.0
-                // gives 40 px.
+                // gives 40 px. A named one gets the full height and no background back, in case
+                // the view served an empty one before.
                 if (string.IsNullOrEmpty(item.Name))
                 {
                     headline.SetMaxHeight((int)(20*headline.Resources.DisplayMetrics.Density));
                     headline.SetBackgroundResource(Resource.Drawable.label_item_background_nopressed);
+                }
+                else
+                {
+                    headline.SetMaxHeight(int.MaxValue);
+                    headline.SetBackgroundResource(0);
                 }
             }
 

@@ -52,6 +52,7 @@ namespace AppCore.InputForm
         {
             var newWebView = new WebView(SharedApp.Context);
             newWebView.ClearCache(true) ;
+            newWebView.Destroy();
         }
 
 

@@ -178,7 +178,8 @@ namespace AppCore.InputForm
             {
                 UpdateTitleAndIcon();
                 UpdateSummary();
-                view.ContentDescription = "identifier_test_for_alex";
+                // No description of its own, so a screen reader announces the title and summary.
+                view.ContentDescription = null;
             }
 
             private void UpdateTitleAndIcon()

@@ -31,7 +31,7 @@ namespace AppCore.InputForm
         }
         void Open(string address)
         {
-            OpenUrl($"http://maps.google.com/maps?q={address}&mode=c");
+            OpenUrl($"http://maps.google.com/maps?q={System.Uri.EscapeDataString(address)}&mode=c");
         }
         void Open(Coordinate location)
         {

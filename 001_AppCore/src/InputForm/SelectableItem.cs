@@ -156,7 +156,7 @@ namespace AppCore.InputForm {
             protected override void Detach() {
                 selectableItem.SelectionChanged -= UpdateSelected;
                 selectableItem.EnabledChanged -= UpdateEnabled;
-                view.Click -= TriggerTapped;
+                _switch.Click -= TriggerTapped;
                 _switch = null;
                 base.Detach();
             }

@@ -83,6 +83,9 @@ namespace AppCore.InputForm {
 
         private void UpdateSelection(SelectableItem s) {
             // Any selection change, selecting or deselecting, is routed through CurrentSelection.
+            // Deselecting the current option selects it again, so one option stays selected.
+            if (s == currentSelection)
+                EnsureSelected(s);
             CurrentSelection = s;
         }
 
@@ -116,13 +119,14 @@ namespace AppCore.InputForm {
         private void ApplySingleSelectionConstraint(SelectableItem newValue) {
             if (currentSelection != null) {
                 // Unsubscribed while Selected is set, so the change does not re-enter the
-                // CurrentSelection setter.
+                // CurrentSelection setter; an option no longer in this form stays unsubscribed.
                 currentSelection.SelectionChanged -= UpdateSelection;
                 if (currentSelection == newValue)
                     currentSelection.Selected = true;
                 else
                     currentSelection.Selected = false;
-                currentSelection.SelectionChanged += UpdateSelection;
+                if (this.FindLeave(i => i == currentSelection) != null)
+                    currentSelection.SelectionChanged += UpdateSelection;
             }
         }
 

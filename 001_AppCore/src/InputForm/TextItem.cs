@@ -86,6 +86,8 @@ namespace AppCore.InputForm {
 
                 if (!item.Editable) {
                     edit.Focusable = false;
+                } else {
+                    edit.Focusable = true;
                 }
 
                 // The item is written with UpdateUIFromItem unsubscribed, so typing does not push

@@ -531,9 +531,10 @@ namespace AppCore.InputForm
 
 		public override FormItem.ViewConnector CreateViewConnector (LayoutInflater inflater, ViewGroup container)
 		{
-			// The entry keeps only the most recently created view, and the handler is added again
-			// on every call.
+			// The entry keeps only the most recently created view; the handler is removed first, so
+			// it is added once however often this is called.
 			view = inflater.Inflate(Resource.Layout.LabelItem, container, false) as Android.Widget.RelativeLayout;
+			this.ActiveChanged -= OnActiveChanged;
 			this.ActiveChanged += OnActiveChanged;
 			OnActiveChanged ();
 			return new ActionItem.ViewConnector(view);

@@ -44,6 +44,8 @@ namespace AppCore.Map
 
         SupportMapFragment mapFragment;
         GoogleMap googleMap;
+        EventHandler<GoogleMap.MapClickEventArgs> mapClick;
+        EventHandler<GoogleMap.CameraChangeEventArgs> cameraChange;
         public FragmentManager FragmentManager;
         public PluginManager PluginManager { get; private set; }
         public Action<Form> OnOpen = f => { };
@@ -100,13 +102,13 @@ namespace AppCore.Map
             PluginManager.SetGoogleMap(googleMap, this);
             PluginManager.SetLegendView(legend);
 
-            googleMap.MapClick += (object sender, GoogleMap.MapClickEventArgs e) =>
+            googleMap.MapClick += mapClick = (object sender, GoogleMap.MapClickEventArgs e) =>
                 {
                     var pos = e.Point;
                     Tap(new Coordinate(pos.Latitude, pos.Longitude));
                 };
 
-            googleMap.CameraChange += (object sender, GoogleMap.CameraChangeEventArgs e) =>
+            googleMap.CameraChange += cameraChange = (object sender, GoogleMap.CameraChangeEventArgs e) =>
             {
                 if (e.Position.Zoom < sateliteZommlevel)
                 {
@@ -255,10 +257,16 @@ namespace AppCore.Map
         }
 
         /// <summary>
-        /// Clears the map so the next resume requests it again via GetMapAsync.
+        /// Clears the map so the next resume requests it again via GetMapAsync; its handlers go
+        /// with it, so a map that is handed in again gets them once.
         /// </summary>
         public void Reset()
         {
+            if (googleMap != null)
+            {
+                googleMap.MapClick -= mapClick;
+                googleMap.CameraChange -= cameraChange;
+            }
             googleMap = null;
             Show -= SetMyLocationEnabled;
         }

@@ -105,7 +105,7 @@ namespace AppCore.Map
 
                 // Only the outlines of the places are merged, and the result is not cached; an
                 // explicitly set box always wins.
-                if (Places.Any())
+                if (Places != null && Places.Any())
                 {
                     // Every place needs a non-null polygon here, otherwise this throws.
                     return Geo.Box.Merge(Places.Select(p => p.Polygon.BoundingBox));

@@ -88,19 +88,20 @@ namespace AppCore.Util
 					var diffFiles = ComputeDiffFiles(files);
 
 					// The first poll always fires with every file, even when the directory is
-					// empty. After that only additions are reported; deletions just go unnoticed.
+					// empty. After that only additions are reported; deletions are not reported,
+					// but they leave CurrentFiles, so a file created again counts as added.
 					if (CurrentFiles == null || diffFiles.Count > 0)
 					{
-						CurrentFiles = files;
 						FireFilesChangedOnMainThread(diffFiles);
 					}
+					CurrentFiles = files;
 
 					Thread.Sleep(_watchTimeSpanMilliseconds);
 				}
 			}
 			catch (Exception ex)
 			{
-				Console.WriteLine($"Some error occurs in watching directory {_directory}", ex);
+				Console.WriteLine($"Some error occurs in watching directory {_directory}: {ex}");
 			}
 		}
 

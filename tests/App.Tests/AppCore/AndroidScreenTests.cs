@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -6,9 +7,11 @@ using Android.Runtime;
 using Android.StandIn;
 using Android.Views;
 using Android.Widget;
+using AndroidX.SwipeRefreshLayout.Widget;
 using AppCore;
 using AppCore.Droid;
 using AppCore.InputForm;
+using PerpetualEngine.Location;
 using Xunit;
 
 namespace App.Tests.AppCore
@@ -34,7 +37,7 @@ namespace App.Tests.AppCore
         {
             Emulator.AppDataDir = dataDir;
             Emulator.Boot(typeof(TestApp));
-            var start = new Form("Start");
+            var start = new Form("Start") { OnRefresh = () => Task.FromException<string>(new Exception("offline")) };
             start.FormActionItems.Add(new ActionItem("Neu", () => added++));
             start.AddAll(new LabelItem("Info", "Text"), details);
             Emulator.Run(() =>
@@ -103,6 +106,103 @@ namespace App.Tests.AppCore
             Emulator.WaitIdle();
             Assert.Equal("Settings", SharedApp.Screen.Form.Name);
             Assert.Equal("Settings", Emulator.Run(() => Emulator.CurrentActivity.ActionBar.Title));
+        }
+
+        [Fact]
+        public void AFailedRefreshStopsTheSpinner()
+        {
+            var refresher = Emulator.Run(() => Emulator.CurrentActivity.FindViewById<ViewGroup>(Resource.Id.content_frame).FindViewById<SwipeRefreshLayout>(Resource.Id.refreshContainer));
+            Emulator.PullToRefresh(refresher);
+            Emulator.WaitIdle();
+            Assert.False(Emulator.Run(() => refresher.Refreshing));
+        }
+
+        [Fact]
+        public void ARowViewServesTheNextItemItIsBoundToAndLeavesItsTextsToTheReader() => Emulator.Run(() =>
+        {
+            var inflater = LayoutInflater.From(Emulator.CurrentActivity);
+            var dates = new DoubleDateItem("Von", new DateTime(2026, 1, 1), "Bis", new DateTime(2026, 1, 2));
+            var row = dates.CreateViewConnector(inflater, null);
+            row.Bind(dates);
+            row.Bind(new DoubleDateItem("Von", new DateTime(2026, 2, 1), "Bis", new DateTime(2026, 2, 2)));
+            Assert.Equal(new DateTime(2026, 2, 1).ToShortDateString(), row.View.FindViewById<TextView>(Resource.Id.item_date_text2).Text);
+
+            var space = new HeadlineItem("");
+            row = space.CreateViewConnector(inflater, null);
+            row.Bind(space);
+            row.Bind(new HeadlineItem("Kälber"));
+            Assert.Equal(int.MaxValue, row.View.FindViewById<TextView>(Resource.Id.name).MaxHeight);
+
+            var label = new LabelItem("Info", "Text");
+            row = label.CreateViewConnector(inflater, null);
+            row.Bind(label);
+            Assert.Null(row.View.ContentDescription);
+        });
+
+        [Fact]
+        public void TheLocationStartedAgainAfterAStopReportsEachPositionOnce()
+        {
+            Emulator.GrantedPermissions.Add(Android.Manifest.Permission.AccessFineLocation);
+            var positions = 0;
+            LocationManager.LocationChangedDelegate count = _ => positions++;
+            LocationManager.OnPositionChanged += count;
+            try
+            {
+                Emulator.Run(() => { LocationManager.UseLocationManager(Emulator.CurrentActivity); LocationManager.Start(); LocationManager.Start(); });
+                SimpleLocationManager.SetLocation(52.1, 7.6);
+                Emulator.WaitIdle();
+                Assert.Equal(1, positions);
+                Emulator.Run(() => { LocationManager.Stop(); LocationManager.Start(); });
+                SimpleLocationManager.SetLocation(52.2, 7.6);
+                Emulator.WaitIdle();
+                Assert.Equal(2, positions);
+            }
+            finally
+            {
+                LocationManager.OnPositionChanged -= count;
+            }
+        }
+
+        [Fact]
+        public void NavigationToAnAddressSendsItWhole()
+        {
+            var item = new LaunchNavigationItem("Hof") { Address = "Hauptstr. 5 & 7" };
+            Emulator.Run(() => item.Tapped());
+            Assert.Equal("http://maps.google.com/maps?q=Hauptstr.%205%20%26%207&mode=c", Emulator.Intents.Last().Data.ToString());
+        }
+
+        [Fact]
+        public void AWatchedFileDeletedAndCreatedAgainIsReportedAgain()
+        {
+            var folder = Directory.CreateDirectory(Path.Combine(dataDir, "watched")).FullName;
+            var file = Path.Combine(folder, "a.txt");
+            var watcher = new global::AppCore.Util.FileSystemWatcher(folder, 50);
+            var reported = new List<string>();
+            watcher.FilesChanged += files => reported.AddRange(files.Select(Path.GetFileName));
+            watcher.StartWatching();
+            try
+            {
+                Assert.True(Emulator.WaitFor(() => watcher.CurrentFiles != null, TimeSpan.FromSeconds(5)));
+                File.WriteAllText(file, "");
+                Assert.True(Emulator.WaitFor(() => reported.Count == 1, TimeSpan.FromSeconds(5)));
+                File.Delete(file);
+                Assert.True(Emulator.WaitFor(() => watcher.CurrentFiles.Length == 0, TimeSpan.FromSeconds(5)));
+                File.WriteAllText(file, "");
+                Assert.True(Emulator.WaitFor(() => reported.Count == 2, TimeSpan.FromSeconds(5)));
+                Assert.Equal(new[] { "a.txt", "a.txt" }, reported);
+            }
+            finally
+            {
+                watcher.StopWatching();
+            }
+        }
+
+        [Fact]
+        public void ACrashIsKeptAlsoWhereTheCrashFileWasLeftEmpty()
+        {
+            File.WriteAllText(Path.Combine(dataDir, "files", "CrashReports.json"), "");
+            CrashStorage.Save(new Exception("crash"));
+            Assert.NotNull(CrashStorage.Load(DateTimeOffset.Now));
         }
 
         [Fact]

@@ -47,6 +47,10 @@ namespace App.Tests.AppCore
             Assert.Equal(new[] { "b" }, single.FindSelectedItems().Select(s => s.Name));
             Assert.Equal("b", single.Summary);
             Assert.Equal(new[] { "b" }, chosen);
+            // Tapping the chosen option again keeps it chosen.
+            Option(single, "b").Tapped(Option(single, "b"));
+            Assert.Equal(new[] { "b" }, single.FindSelectedItems().Select(s => s.Name));
+            Assert.Equal(new[] { "b" }, chosen);
         }
 
         [Fact]
