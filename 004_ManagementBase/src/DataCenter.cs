@@ -102,11 +102,10 @@ namespace ManagementBase
           }
         };
 
-        backend.NewKarteiAvailable += kartei => {
+        backend.NewKarteiAvailable += async kartei => {
           try {
-            // Storing runs on a background task without awaiting it, so this catch only sees
-            // errors raised while starting the task, not from StoreKartei itself.
-            Task.Run(() => {
+            // Storing runs on a background task; awaiting it brings its errors to this catch.
+            await Task.Run(() => {
               DataPersistence.StoreKartei(JsonConvert.SerializeObject(kartei));
             });
           }
@@ -170,6 +169,10 @@ namespace ManagementBase
           b.Reset();
       }
 
+      // Publishers of an earlier activation stop before new ones take their place.
+      ContentPublisher?.Dispose();
+      StammdatenPublisher?.Dispose();
+      ArbeitszeitPublisher?.Dispose();
       ContentPublisher = backend.CreatePublisher();
       StammdatenPublisher = backend.CreateStammdatenPublisher();
       ArbeitszeitPublisher = backend.CreateArbeitszeitPublisher();
@@ -292,6 +295,10 @@ namespace ManagementBase
         ContentPublisher.Dispose();
         ContentPublisher = null;
       }
+      StammdatenPublisher?.Dispose();
+      StammdatenPublisher = null;
+      ArbeitszeitPublisher?.Dispose();
+      ArbeitszeitPublisher = null;
 
       IsInitCompleted = false;
       // Static flag, so the first master-data load after a reset again raises no notification.
@@ -332,12 +339,18 @@ namespace ManagementBase
 
     public async Task<string> ManuellRefresh()
     {
-      // Suppresses notifications during a user-triggered refresh. The flag is not cleared if
+      // Suppresses notifications during a user-triggered refresh; the flag is cleared also when
       // Refresh throws.
       isManualRefreshRunning = true;
-      var toastMessage = await ActiveBackend.Refresh();
-      isManualRefreshRunning = false;
-      return toastMessage;
+      try
+      {
+        var toastMessage = await ActiveBackend.Refresh();
+        return toastMessage;
+      }
+      finally
+      {
+        isManualRefreshRunning = false;
+      }
     }
   }
 }

@@ -29,10 +29,11 @@ namespace ManagementBase
 
         public override bool HasStoredFile(string filename)
         {
-            // Existence is tested by opening the file; any failure to open counts as missing.
+            // Existence is tested by opening and closing the file; any failure to open counts as
+            // missing.
             try
             {
-                context.OpenFileInput(filename);
+                context.OpenFileInput(filename).Dispose();
             }
             catch (Exception)
             {

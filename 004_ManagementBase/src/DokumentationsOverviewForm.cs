@@ -148,9 +148,13 @@ namespace ManagementBase
             // The list shows the empty container automatically whenever it has no entries.
             list.EmptyView = emptyListView;
 
-            var view2 = View.Inflate(((Fragment)((Form)this).Fragment).Activity, Resource.Layout.EmptySpaceInRecentDocumentations, emptyListView) as LinearLayout;
-            view2.FindViewById<TextView>(Resource.Id.info_message).TextFormatted =
-                new SpannableString(Translate.EsSindNochKeineDokumentationenVorhandenÜberTapAufKannEineNeueDokumentationAngelegtWerden);
+            // The hint is inflated once per view; coming back to the first tab finds it there.
+            if (emptyListView.FindViewById(Resource.Id.emptySpaceFiller) == null)
+            {
+                var view2 = View.Inflate(((Fragment)((Form)this).Fragment).Activity, Resource.Layout.EmptySpaceInRecentDocumentations, emptyListView) as LinearLayout;
+                view2.FindViewById<TextView>(Resource.Id.info_message).TextFormatted =
+                    new SpannableString(Translate.EsSindNochKeineDokumentationenVorhandenÜberTapAufKannEineNeueDokumentationAngelegtWerden);
+            }
 
             ((Fragment)((Form)this).Fragment).View.SetBackgroundColor(Android.Graphics.Color.White);
         }

@@ -61,16 +61,17 @@ namespace ManagementBase
 			{
 				return;
 			}
+			var progressInfo = SharedApp.Screen.ShowAlertMessage(Translate.Senden, Translate.SendPNGDotDotDot);
 			try
 			{
-				var progressInfo = SharedApp.Screen.ShowAlertMessage(Translate.Senden, Translate.SendPNGDotDotDot);
 				// Drawing runs off the UI thread; only bitmap creation failures are caught and
-				// shown.
+				// shown, after the progress alert is closed.
 				SendEmailWithPNG(await CreateImage());
 				progressInfo.Cancel();
 			}
 			catch (BitmapCreationException)
 			{
+				progressInfo.Cancel();
 				await SharedApp.Screen.ShowAlertMessage(Translate.BitmapCreationExceptionTitle, Translate.BitmapCreationExceptionMsg).Confirmed();
 			}
 		}
@@ -111,11 +112,16 @@ namespace ManagementBase
 				return;
 			}
 			SaveImageAsPngFile(image);
+			// Without a saved file there is nothing to share.
+			if (string.IsNullOrEmpty(pngFilePath))
+			{
+				return;
+			}
 
 			Intent emailIntent = new Intent(Intent.ActionSend);
 			// The file is shared through a FileProvider URI under the package's ".fileprovider"
 			// authority.
-			emailIntent.SetType("application/image");
+			emailIntent.SetType("image/png");
 
 			var pngFileUri = FileProvider.GetUriForFile(SharedApp.CurrentActivity, SharedApp.Context.PackageName + ".fileprovider", new Java.IO.File(pngFilePath));
 			emailIntent.PutExtra(Intent.ExtraStream, pngFileUri);
@@ -283,7 +289,8 @@ namespace ManagementBase
 			{
 				if (element is Form)
 				{
-					count += (element as Form).Count;
+					// A headline in a sub-form takes a second line.
+					count += (element as Form).Count + (element as Form).OfType<HeadlineItem>().Count();
 				}
 			}
 			return count;

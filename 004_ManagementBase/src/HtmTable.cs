@@ -27,9 +27,10 @@ namespace ManagementBase {
 		public void Init(string[] colStyle = null) { // Initialisierung, optional mit CSS artigen angaben für die Spalten
 			this.header = false;
 			this.finished = false;
-			// Alignment is reset, but noColStyle is not, so a second Init with colStyle keeps
-			// counting col numbers from the previous value.
+			// Alignment and column styles are reset, so a second Init numbers its col classes from
+			// 1 again.
 			this.rightAlign = null;
+			this.noColStyle = 0;
 			this.html.Clear ();
 			this.html.Append ("<html>\n" +
 				"<head>\n" +

@@ -38,8 +38,8 @@ namespace ManagementBase
 
         public void StartRecurringUpdates(bool immediate = false)
         {
-            // Subscribing again without stopping would attach the handler twice, so every state
-            // change would be counted twice.
+            // Removed first, so starting again without stopping attaches the handler only once.
+            MessageBus.OnOperationStateChanged -= UpdateStateChanged;
             MessageBus.OnOperationStateChanged += UpdateStateChanged;
             Timer.Clear();
             Timer.Repeat(TimeSpan.FromSeconds(5), Update, immediate);
@@ -91,11 +91,19 @@ namespace ManagementBase
             // This event resets error and updateAvailable through UpdateStateChanged before any
             // fetcher runs.
             MessageBus.OperationStateChanged(new UpdateOperation(OperationState.GoingToStart, "update", Translate.ManagementDataFetcherUpdate));
-            foreach (var fetcher in fetchers)
+            try
             {
-                // Fetchers run in sequence; an exception leaves updateInProgress true, which
-                // blocks every later run.
-                await fetcher.Update();
+                foreach (var fetcher in fetchers)
+                {
+                    // Fetchers run in sequence; an exception ends this run as an error, so the
+                    // next run can start.
+                    await fetcher.Update();
+                }
+            }
+            catch (Exception e)
+            {
+                AppCore.Report.Warning("ManagementDataFetcher.Update", e);
+                error = true;
             }
             // Cleared before the final event so that Refresh stops waiting once the result is
             // ready.

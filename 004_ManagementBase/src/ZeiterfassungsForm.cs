@@ -259,12 +259,12 @@ namespace ManagementBase
 				// Finished breaks show minutes only; the running one also shows seconds.
 				if (!noSeconds)
 				{
-					sb.AppendLine(string.Format(f, i + 1, pause.Minutes));
+					sb.AppendLine(string.Format(f, i + 1, (int)pause.TotalMinutes));
 				}
 				else
 				{
 					f = Translate.PausenSummaryWithSeconds;
-					sb.AppendLine(string.Format(f, i + 1, pause.Minutes, pause.Seconds));
+					sb.AppendLine(string.Format(f, i + 1, (int)pause.TotalMinutes, pause.Seconds));
 				}
 			}
 			pausenLabel.Summary = sb.ToString();

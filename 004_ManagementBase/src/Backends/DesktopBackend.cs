@@ -81,8 +81,7 @@ namespace ManagementBase.Backends
             // data stored in the old format.
             if (NeedToUpgradeFromOldDataFormat(loadedKartei))
             {
-                // Not awaited, so the Kartei arrives later and any exception stays inside the
-                // returned task.
+                // Not awaited, so the Kartei arrives later; ExtractKartei reports its own errors.
                 ExtractKartei();
             }
         }
@@ -117,10 +116,17 @@ namespace ManagementBase.Backends
         private async Task ExtractKartei()
         {
             // Kartei conversion finishes before either notification, so master data and Kartei are
-            // announced together.
-            var karteiNew = await karteiExtractor(ManagementDataStash.Data);
-            NewStammdatenAvailable(ManagementDataStash.Data);
-            NewKarteiAvailable(karteiNew);
+            // announced together. No caller awaits this, so a failure is reported here.
+            try
+            {
+                var karteiNew = await karteiExtractor(ManagementDataStash.Data);
+                NewStammdatenAvailable(ManagementDataStash.Data);
+                NewKarteiAvailable(karteiNew);
+            }
+            catch (Exception e)
+            {
+                Report.Warning("DesktopBackend.ExtractKartei", e);
+            }
         }
 
         public override async Task<string> Refresh()

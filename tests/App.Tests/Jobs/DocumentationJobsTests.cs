@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using Android.StandIn;
+using Android.Views;
 using Xunit;
 
 namespace App.Tests.Jobs
@@ -31,6 +33,12 @@ namespace App.Tests.Jobs
                 Assert.Contains("[Letzte Buchungen]", app.Screen);
                 Assert.Contains("Über Tap auf „Neu“ kann eine neue Dokumentation angelegt werden", app.Screen);
                 Assert.Contains("Neu]]", app.Screen);
+
+                // Back on the first tab, the hint is there once.
+                app.Do("tap Letzte Buchungen");
+                Assert.Contains("Über Tap auf „Neu“", app.Do("tap Offene Buchungen"));
+                Assert.Equal(1, Emulator.Run(() => Emulator.CurrentActivity.FindViewById<ViewGroup>(global::AppCore.Droid.Resource.Id.content_frame)
+                    .FindViewById<ViewGroup>(global::AppCore.Droid.Resource.Id.empty).ChildCount));
             }
         }
 
@@ -135,7 +143,7 @@ namespace App.Tests.Jobs
 
                 app.Do("grant " + Storage);
                 var screens = app.Do("tap Teilen") + app.Do("wait 2");
-                Assert.Contains("[intent] android.intent.action.CHOOSER → android.intent.action.SEND application/image content://", screens);
+                Assert.Contains("[intent] android.intent.action.CHOOSER → android.intent.action.SEND image/png content://", screens);
                 Assert.Contains("/Finished_Documentation.png", screens);
                 Assert.True(File.Exists(Path.Combine(app.DataDir, "external", "Finished_Documentation.png")));
             }

@@ -63,6 +63,14 @@ namespace App.Tests.Management
                 Assert.NotNull(model.Arbeitstag.Pausen.Single().Ende);
                 Assert.InRange(model.Nettoarbeitszeit.TotalMinutes, 119.9, 121);
                 Assert.Equal(2, queue.Count);
+
+                // A break of an hour and a quarter shows as 75 minutes.
+                Restore(new Arbeitstag
+                {
+                    Start = At(now.AddHours(-3)),
+                    Pausen = { new Arbeitstag.Zeitspanne { Start = At(now.AddMinutes(-100)), Ende = At(now.AddMinutes(-25)) } },
+                });
+                Assert.Contains(string.Format(Translate.PausenSummary, 1, 75), string.Concat(new ZeiterfassungsForm().OfType<global::AppCore.InputForm.LabelItem>().Select(l => l.Summary)));
             }
         }
     }

@@ -5,6 +5,7 @@ using Android.StandIn;
 using App.Tests.Jobs;
 using ManagementBase;
 using ManagementBase.Backends;
+using ManagementBase.Data;
 using Xunit;
 
 namespace App.Tests.Management
@@ -12,6 +13,22 @@ namespace App.Tests.Management
     [Collection("SharedApp")]
     public class DataCenterTests
     {
+        /// <summary>Offers the publisher one documentation and tells whether it was published.</summary>
+        static bool Publishes(ContentPublisher publisher)
+        {
+            var doc = new PublishableForm("D", new DokumentationBase(), "");
+            publisher.Source = new OneDocumentation(doc);
+            Emulator.Run(publisher.Publish);
+            return doc.IsPublished;
+        }
+
+        sealed class OneDocumentation : IPublishingSource
+        {
+            readonly IPublishableItem doc;
+            public OneDocumentation(IPublishableItem doc) { this.doc = doc; }
+            public IPublishableItem NextItemToSend => doc.IsPublished ? null : doc;
+        }
+
         [Fact]
         public async Task ActivatesTheFirstAuthorizedBackendResettingTheOthersAndResetClearsEverything()
         {
@@ -33,8 +50,11 @@ namespace App.Tests.Management
                 Assert.NotNull(ManagementDataStash.Data);
                 Assert.Same(test.DocumentationPublisher, dataCenter.ContentPublisher);
                 Assert.False(demo.IsAuthorized);
+                var publishers = new[] { dataCenter.StammdatenPublisher, dataCenter.ArbeitszeitPublisher };
+                Assert.All(publishers, p => Assert.True(Publishes(p)));
 
                 dataCenter.Reset();
+                Assert.All(publishers, p => Assert.False(Publishes(p)));
                 Assert.Equal(1, resets);
                 Assert.Null(dataCenter.ActiveBackend);
                 Assert.False(dataCenter.IsInitCompleted);
@@ -49,6 +69,12 @@ namespace App.Tests.Management
                 Emulator.Run(() => test.Authorized());
                 Assert.True(Emulator.WaitFor(() => dataCenter.IsInitCompleted, TimeSpan.FromSeconds(5)));
                 Assert.Same(test, dataCenter.ActiveBackend);
+
+                // Activated again, the earlier activation's publishers stop.
+                publishers = new[] { dataCenter.StammdatenPublisher, dataCenter.ArbeitszeitPublisher };
+                Emulator.Run(() => test.Authorized());
+                Assert.True(Emulator.WaitFor(() => dataCenter.StammdatenPublisher != publishers[0], TimeSpan.FromSeconds(5)));
+                Assert.All(publishers, p => Assert.False(Publishes(p)));
                 dataCenter.Reset();
             }
         }
