@@ -156,9 +156,8 @@ namespace BraroNia.Network
             }
             catch(Exception e) {
                 System.Console.WriteLine(e.Message);
-                // On failure this returns null, and callers then throw NullReferenceException when
-                // setting Method.
-                return null;
+                // The failure goes on to the caller with its own cause.
+                throw;
             }
 
 

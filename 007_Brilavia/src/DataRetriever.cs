@@ -229,8 +229,8 @@ namespace Brilavia
 			if (!id.HasValue)
 				return null;
 
-			// Unlike the other accessors, there is no fallback here when Medikamente is null.
-			return ManagementData.Medikamente.Find (m => m.Id_Med == id.Value);
+			// Without a medicine list no medicine is found, as with the other accessors.
+			return (ManagementData.Medikamente ?? new List<Med>()).Find (m => m.Id_Med == id.Value);
 		}
 
 		static List<Tier> GetTiereOrDefault()
@@ -269,7 +269,7 @@ namespace Brilavia
             }
             return DataRetriever.RindSortierung switch
             {
-                DataRetriever.RindSortOption.ByName => input.OrderBy(t => t.Ident.Name).ThenByDescending(t => t.Ident.Rufkennz),
+                DataRetriever.RindSortOption.ByName => input.OrderBy(t => t.Ident.Name).ThenBy(t => t.Ident.Rufkennz),
                 DataRetriever.RindSortOption.ByOhrmarke => input.OrderBy(t => t.Ident.Ohrmarke).ThenBy(t => t.Ident.Rufkennz),
                 DataRetriever.RindSortOption.ByStallnummer => input.OrderBy(t => t.Ident.Nr).ThenBy(t => t.Ident.Rufkennz),
                 _ => input.OrderBy(t => t.Ident.Rufkennz),

@@ -122,7 +122,13 @@ namespace Brilavia
 				Add(totgeburt = new SelectableItem("Totgeburt", false, SelectableItem.SelectionStyle.Checkmark));
 				Add(gewicht = new DoubleEntryItem("Gewicht (kg)"));
 				AddSpacing();
-				Add(new ButtonItem("Entfernen", () => RemoveRequested()));
+				Add(new ButtonItem("Entfernen", () => {
+					// A suggested number that goes with the calf is given back to the store.
+					if (!string.IsNullOrEmpty(letzteOhrmarke) && letztesGeschlecht != null) {
+						OhrmarkenStore.GiveBack(letztesGeschlecht, letzteOhrmarke);
+					}
+					RemoveRequested();
+				}));
 
 				ohrmarke.ValueChanged += UpdateOhrmarke;
 				totgeburt.SelectionChanged += UpdateSummary;

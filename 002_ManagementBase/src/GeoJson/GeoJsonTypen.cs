@@ -38,6 +38,9 @@ namespace ManagementBase.GeoJson
         public override object ReadJson(JsonReader reader, System.Type objectType, object existingValue, JsonSerializer serializer)
         {
             GeoJsonBase item = null;
+            // A null geometry, which the format allows, stays null.
+            if (reader.TokenType == JsonToken.Null)
+                return null;
             JObject jObject = JObject.Load(reader);
 
             // A geometry without a "type" member makes the indexer return null and this line

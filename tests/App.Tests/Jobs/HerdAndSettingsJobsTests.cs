@@ -89,6 +89,13 @@ namespace App.Tests.Jobs
                 // Cilli's last calving has no recording yet: the one before it is shown.
                 app.Do("tap 31");
                 Assert.Contains("- 04.08.2026 | Menge: 21,2 kg", app.Screen);
+                app.Do("back");
+
+                // Master data without a medicine list shows the treatment without the medicine's unit.
+                var data = (global::Brilavia.Data.ManagementData)global::ManagementBase.DataRetriever.ManagementData;
+                data.Medikamente = null;
+                app.Do("tap 12");
+                Assert.Contains("- Dosis | 25,00\n", app.Do("tap 15.04.2026"));
             }
         }
 
