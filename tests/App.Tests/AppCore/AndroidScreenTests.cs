@@ -206,6 +206,15 @@ namespace App.Tests.AppCore
         }
 
         [Fact]
+        public void AnAlertWithoutAnActivityIsStillAnswered() => Emulator.Run(() =>
+        {
+            SharedApp.CurrentActivity = null;
+            var dialog = new NativeDialog("Frage", "Weiter?", "Ja", null);
+            dialog.Confirm();
+            Assert.True(dialog.Confirmed().Result);
+        });
+
+        [Fact]
         public async Task AnAlertFromAnotherThreadIsConfirmedByItsPositiveButton()
         {
             var dialog = SharedApp.Screen.ShowAlertMessage("Frage", "Weiter?", "Ja", "Nein");
