@@ -1,5 +1,5 @@
 // Stand-in for the BraroNia dispatcher relay server and the desktop software: console start of DispatcherServer.
-// Usage: dotnet run --project stubs/Dispatcher -- [--port 8085] [--data 006_Brilavia/Assets/test-data.json] [--state FILE]
+// Usage: dotnet run --project stubs/Dispatcher -- [--port 8085] [--data Brilavia/Assets/test-data.json] [--state FILE]
 //   --port   port on 127.0.0.1 (default 8085); the app's address is http://127.0.0.1:PORT/dispatcher-webapp/
 //   --data   master data (JSON of Brilavia.Data.ManagementData), queued as "ManagementData" for each phone that pairs
 //   --state  JSON file keeping devices, pairings and queue across restarts (else all is in memory)
