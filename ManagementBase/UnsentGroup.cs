@@ -98,7 +98,7 @@ namespace ManagementBase
 		/// Matches by booking Id; returns null when no item carries that booking.
 		/// </summary>
 		ActionItem FindActionItem(BuchungsState buchung) {
-			return this.FindLeave(i => i is ActionItem && i.Data != null && (i.Data as BuchungsState).Id == buchung.Id) as ActionItem;
+			return this.FindLeaf(i => i is ActionItem && i.Data != null && (i.Data as BuchungsState).Id == buchung.Id) as ActionItem;
 		}
 	}
 }

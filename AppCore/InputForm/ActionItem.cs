@@ -22,12 +22,12 @@ namespace AppCore.InputForm
 			Enabled = true;
 		}
 
-		public ActionItem(string name, Action onTabbed, bool isTabbedAllowedWhenDisabled = false)
+		public ActionItem(string name, Action onTapped, bool isTappedAllowedWhenDisabled = false)
 			: base(name)
 		{
-			Tapped = onTabbed;
+			Tapped = onTapped;
 
-			if (isTabbedAllowedWhenDisabled) {
+			if (isTappedAllowedWhenDisabled) {
 				// The lambda reads Tapped when invoked, so a later reassignment of Tapped is also
 				// used for disabled taps.
 				TappedWhileDisabled = () => Tapped();

@@ -27,12 +27,12 @@ namespace AppCore.InputForm
 		public override Android.App.Dialog OnCreateDialog(Bundle savedState)
 		{
 			// DatePickerDialog counts months from 0, so March (month 3) is passed as 2.
-			var dlg = new DatePickerDialog(context, TimePickerCallback, PickedDate.Year , PickedDate.Month - 1, PickedDate.Day);
+			var dlg = new DatePickerDialog(context, DatePickerCallback, PickedDate.Year , PickedDate.Month - 1, PickedDate.Day);
 
 			return dlg;
 		}
 
-		void TimePickerCallback(object sender, DatePickerDialog.DateSetEventArgs e)
+		void DatePickerCallback(object sender, DatePickerDialog.DateSetEventArgs e)
 		{
 			// Only the date part comes from the picker; the time of day of the old value is kept.
 			PickedDate = new DateTime(e.Date.Year, e.Date.Month, e.Date.Day, PickedDate.Hour, PickedDate.Minute, PickedDate.Second, DateTimeKind.Local);

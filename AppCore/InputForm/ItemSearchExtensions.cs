@@ -14,7 +14,7 @@ namespace AppCore.InputForm
             return selection.Cast<SelectableItem>().ToList();
         }
 
-        public static FormItem FindLeave(this CompositeItem item, ItemSelector selector)
+        public static FormItem FindLeaf(this CompositeItem item, ItemSelector selector)
         {
             return item.FindLeaves(selector).FirstOrDefault();
         }

@@ -56,7 +56,7 @@ namespace AppCore.InputForm
 		{
 		}
 
-		public MarkableActionItem(string name, Action onTabbed, bool isTabbedAllowedWhenDisabled = false) : base(name, onTabbed, isTabbedAllowedWhenDisabled)
+		public MarkableActionItem(string name, Action onTapped, bool isTappedAllowedWhenDisabled = false) : base(name, onTapped, isTappedAllowedWhenDisabled)
 		{
 		}
 

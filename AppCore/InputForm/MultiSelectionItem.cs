@@ -149,7 +149,7 @@ namespace AppCore.InputForm
         {
             // Data is compared with object ==, which means by reference. When nothing matches the
             // result is null, and Select or Deselect then throw.
-            return this.FindLeave(i => i.Data == data) as SelectableItem;
+            return this.FindLeaf(i => i.Data == data) as SelectableItem;
         }
 
         public override string BackButtonText

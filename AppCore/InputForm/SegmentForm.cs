@@ -190,7 +190,7 @@ namespace AppCore.InputForm
 
 		public bool IsTimerRunning { get{return this.LastTick.HasValue;} }
 
-		public string LocalizeDurationValue {
+		public string LocalizedDurationValue {
 			get {
 				var ts = this.DurationValue;
 				string days = "";
@@ -375,7 +375,7 @@ namespace AppCore.InputForm
 			{
 				// Editing the duration by hand is allowed only while the timer is stopped.
 				if (this.item.IsTimerRunning == false) {
-					var dialog = new DurationIDialogFragment (this.item);
+					var dialog = new DurationDialogFragment (this.item);
 					dialog.Show (this.item.ParentForm.Fragment.ChildFragmentManager, "duration_dialog");
 				}
 			}
@@ -389,7 +389,7 @@ namespace AppCore.InputForm
 				text.Text = item.LocalizedValue;
 
 				text = view.FindViewById<TextView> (Resource.Id.item_duration_text2);
-				text.Text = item.LocalizeDurationValue;
+				text.Text = item.LocalizedDurationValue;
 			}
 
 			protected override void Detach ()
@@ -506,7 +506,7 @@ namespace AppCore.InputForm
 		}
 
 		public Action ActiveChanged = delegate {};
-		public MenuItem (string name, Action onTabbed):base(name, onTabbed, false)
+		public MenuItem (string name, Action onTapped):base(name, onTapped, false)
 		{
 		}
 

@@ -53,12 +53,12 @@ namespace AppCore.InputForm {
             get {
                 // The key is the full type name, plus a suffix for Switch and Checkbox. Each
                 // resulting key must be registered in ViewTypes.
-                string translate = typeof(SelectableItem) + "";
+                string key = typeof(SelectableItem) + "";
                 switch (Style) {
-                    case SelectionStyle.Switch: translate += "Switch"; break;
-                    case SelectionStyle.Checkbox: translate += "Checkbox"; break;
+                    case SelectionStyle.Switch: key += "Switch"; break;
+                    case SelectionStyle.Checkbox: key += "Checkbox"; break;
                 }
-                return ViewTypes.IndexOf(translate);
+                return ViewTypes.IndexOf(key);
             }
         }
 

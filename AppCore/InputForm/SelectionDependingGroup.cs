@@ -17,8 +17,8 @@ namespace AppCore.InputForm {
         public MultiSelectionItem Chooser;
 
         public SelectionDependingGroup(string name) : this(name, true) {}
-        public SelectionDependingGroup(string name, bool useOkButtonFunktionality) : base(name) {
-            Chooser = new MultiSelectionItem("", new List<FormItem>(), false, useOkButtonFunktionality);
+        public SelectionDependingGroup(string name, bool useOkButtonFunctionality) : base(name) {
+            Chooser = new MultiSelectionItem("", new List<FormItem>(), false, useOkButtonFunctionality);
             GroupActionItems.Add(new ActionItem("Add", () => {
                 ParentForm.Open(Chooser);
             }, false) {Icon = AppIcon.add_dark});
@@ -97,12 +97,12 @@ namespace AppCore.InputForm {
         public virtual void UpdateEntriesFromChooser() {
             // Existing entries are reused by Data so their state survives, and newly selected data
             // gets a fresh configured entry. The resulting order follows the chooser's selection.
-            List<FormItem> loadedPhotos = Chooser.CurrentSelection.Select(i => FindEntry(i.Data) ?? CreateConfiguredEntry(i.Data)).ToList();
+            List<FormItem> entries = Chooser.CurrentSelection.Select(i => FindEntry(i.Data) ?? CreateConfiguredEntry(i.Data)).ToList();
 
             // Clear and InsertRange raise the remove and insert events, so the RemoveAll action is
             // taken off and then re-added when any entries remain.
             Clear();
-            InsertRange(0, loadedPhotos);
+            InsertRange(0, entries);
         }
 
         protected void SetSelection(Predicate<SelectableItem> criteria) {

@@ -58,7 +58,7 @@ namespace AppCore.InputForm {
         }
 
         public void Select(Predicate<SelectableItem> criteria) {
-            CurrentSelection = this.FindLeave(s => s is SelectableItem && criteria(s as SelectableItem)) as SelectableItem;
+            CurrentSelection = this.FindLeaf(s => s is SelectableItem && criteria(s as SelectableItem)) as SelectableItem;
         }
 
         private void Configure(IEnumerable<SelectableItem> items) {
@@ -125,7 +125,7 @@ namespace AppCore.InputForm {
                     currentSelection.Selected = true;
                 else
                     currentSelection.Selected = false;
-                if (this.FindLeave(i => i == currentSelection) != null)
+                if (this.FindLeaf(i => i == currentSelection) != null)
                     currentSelection.SelectionChanged += UpdateSelection;
             }
         }
@@ -140,7 +140,7 @@ namespace AppCore.InputForm {
         private SelectableItem FindSelectableItem(object data) {
             // Uses Equals for non-null Data, so equal values match, unlike reference matching.
             // Null Data matches only null.
-            return this.FindLeave(i => i.Data != null ? i.Data.Equals(data) : i.Data == data) as SelectableItem;
+            return this.FindLeaf(i => i.Data != null ? i.Data.Equals(data) : i.Data == data) as SelectableItem;
         }
     }
 }

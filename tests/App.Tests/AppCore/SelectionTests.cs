@@ -13,7 +13,7 @@ namespace App.Tests.AppCore
             names.Select(n => (FormItem)new SelectableItem(n, n)).ToList();
 
         static SelectableItem Option(CompositeItem form, string name) =>
-            (SelectableItem)form.FindLeave(i => i.Name == name);
+            (SelectableItem)form.FindLeaf(i => i.Name == name);
 
         [Fact]
         public void TappingASelectableItemTogglesItAndReportsEachChangeOnce()

@@ -12,11 +12,11 @@ namespace AppCore.InputForm
 	/// <summary>
 	/// Lets the user set the hours and minutes of a duration; whole days are kept.
 	/// </summary>
-	public class DurationIDialogFragment : AndroidX.Fragment.App.DialogFragment
+	public class DurationDialogFragment : AndroidX.Fragment.App.DialogFragment
 	{
 		IDurationItem item;
 
-		public DurationIDialogFragment(IDurationItem item)
+		public DurationDialogFragment(IDurationItem item)
 		{
 			this.item = item;
 		}
