@@ -27,9 +27,7 @@ namespace AppCore.InputForm
 		public override Android.App.Dialog OnCreateDialog(Bundle savedState)
 		{
 			// DatePickerDialog counts months from 0, so March (month 3) is passed as 2.
-			var dlg = new DatePickerDialog(context, DatePickerCallback, PickedDate.Year , PickedDate.Month - 1, PickedDate.Day);
-
-			return dlg;
+			return new DatePickerDialog(context, DatePickerCallback, PickedDate.Year , PickedDate.Month - 1, PickedDate.Day);
 		}
 
 		void DatePickerCallback(object sender, DatePickerDialog.DateSetEventArgs e)

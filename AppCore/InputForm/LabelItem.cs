@@ -90,7 +90,7 @@ namespace AppCore.InputForm
             {
                 if(s != null && s.Contains(SummarySeparator))
                 {
-                    throw new Exception($"Summary {s} contains the forbidden tab separator character {'\t'}");
+                    throw new Exception($"Summary {s} contains the forbidden tab separator character {SummarySeparator}");
                 }
             }
             Summary = string.Join(SummarySeparator.ToString(), summaries);

@@ -413,7 +413,7 @@ namespace AppCore.InputForm
 
 	public class IconButtonItem:IconItem
 	{
-		public IconButtonItem ():this ((char)AppIcon.question_mark)
+		public IconButtonItem ():this (AppIcon.question_mark)
 		{
 			
 		}
