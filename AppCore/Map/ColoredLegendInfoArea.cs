@@ -21,9 +21,9 @@ namespace AppCore.Map
 	public class ColoredLegendInfoArea : InfoArea
 	{
 		private List<ColoredLegendEntry> legendEntries;
-		private ColorLegendAdatper adapter;
+		private ColorLegendAdapter adapter;
 		private GridView grid;
-		public List<ColoredLegendEntry> LegendEntrys
+		public List<ColoredLegendEntry> LegendEntries
 		{
 			get
 			{
@@ -43,7 +43,7 @@ namespace AppCore.Map
 
 		public ColoredLegendInfoArea(List<ColoredLegendEntry> legendEntries)
 		{
-			LegendEntrys = legendEntries;
+			LegendEntries = legendEntries;
 		}
 
 		protected override void CreateContent()
@@ -55,7 +55,7 @@ namespace AppCore.Map
 			grid.NumColumns = GridView.AutoFit;
 			grid.SetColumnWidth(desiredColumnWidth);
 			
-			adapter = new ColorLegendAdatper(content.Context, LegendEntrys);
+			adapter = new ColorLegendAdapter(content.Context, LegendEntries);
 			adapter.Width = desiredColumnWidth;
 
 			grid.Adapter = adapter;
@@ -75,7 +75,7 @@ namespace AppCore.Map
 				grid.SetColumnWidth(desiredColumnWidth);
 				adapter.Width = desiredColumnWidth;
 
-				adapter.SetLegendEntries(LegendEntrys);
+				adapter.SetLegendEntries(LegendEntries);
 				adapter.NotifyDataSetChanged();
 			}
 		}
@@ -86,7 +86,7 @@ namespace AppCore.Map
 		/// </summary>
 		int CalculateWidth()
 		{
-			if (!LegendEntrys.Any())
+			if (!LegendEntries.Any())
 			{
 				return 0;
 			}
@@ -94,7 +94,7 @@ namespace AppCore.Map
 			var paint = new TextPaint();
 			paint.SetTypeface(Typeface.CreateFromAsset(content.Context.Assets, LabelItem.IconFont + ".ttf"));
 			paint.TextSize = 20;
-			var max = (int)LegendEntrys.Max(e => { return paint.MeasureText(e.Name.ToArray(), 0, e.Name.Count()); });
+			var max = (int)LegendEntries.Max(e => { return paint.MeasureText(e.Name.ToArray(), 0, e.Name.Count()); });
 
 			paint.TextSize = 22;
 			max += (int)paint.MeasureText(AppIcon.checkbox_box_checked.ToString(), 0, 1) * 2;

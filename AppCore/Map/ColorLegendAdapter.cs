@@ -19,7 +19,7 @@ namespace AppCore.Map
 	/// Grid adapter for legend entries; rows are reused through convertView, which must be a row
 	/// built here.
 	/// </summary>
-	public class ColorLegendAdatper : BaseAdapter
+	public class ColorLegendAdapter : BaseAdapter
 	{
 		Context mContext;
         List<ColoredLegendEntry> legendEntries;
@@ -30,7 +30,7 @@ namespace AppCore.Map
 			legendEntries = legend;
 		}
 
-		public ColorLegendAdatper(Context c, List<ColoredLegendEntry> infos)
+		public ColorLegendAdapter(Context c, List<ColoredLegendEntry> infos)
 		{
 			mContext = c;
 			legendEntries = infos;
