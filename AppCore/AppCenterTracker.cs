@@ -42,7 +42,7 @@ namespace AppCore
 		void ProcessUnhandledException(Exception exception)
 		{
 			Report.LogCrash(exception);
-			AdditionalExeptionData(exception);
+			AdditionalExceptionData(exception);
 			CrashStorage.Save(exception);
 		}
 

@@ -15,20 +15,20 @@ namespace AppCore
 	/// </summary>
 	public class KeepScreenOnManager
 	{
-		HashSet<object> registeredObjecs = new HashSet<object>();
+		HashSet<object> registeredObjects = new HashSet<object>();
 
 		public async Task EnableFor(object obj)
 		{
-			registeredObjecs.Add(obj);
+			registeredObjects.Add(obj);
 
 			await EnableKeepScreenOn();
 		}
 
 		public async Task DisableFor(object obj)
 		{
-			registeredObjecs.Remove(obj);
+			registeredObjects.Remove(obj);
 			// The flag is cleared only when the last registration is removed.
-			if (!registeredObjecs.Any())
+			if (!registeredObjects.Any())
 			{
 				await DisableKeepScreenOn();
 			}

@@ -20,7 +20,7 @@ namespace AppCore
 			OnEnterBackground();
 		}
 
-		public static void ClearEventDeleagates()
+		public static void ClearEventDelegates()
 		{
 			OnEnterForeground = delegate { };
 			OnEnterBackground = delegate { };

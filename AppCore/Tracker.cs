@@ -7,7 +7,7 @@ namespace AppCore
 	/// </summary>
 	public abstract class Tracker
 	{
-		protected static string AdditionalExeptionDataKey = "AdditionalExeptionData";
+		protected static string AdditionalExceptionDataKey = "AdditionalExeptionData";
 
 		public abstract void Init(string apiKey, bool isApproved);
 
@@ -17,13 +17,13 @@ namespace AppCore
 
 		public abstract void EnableDebugging();
 
-		protected void AdditionalExeptionData(Exception exception)
+		protected void AdditionalExceptionData(Exception exception)
 		{
 			if (exception != null)
 			{
 				// Data.Add throws if the key already exists, so this can run only once per
 				// exception.
-				exception.Data.Add(AdditionalExeptionDataKey, Report.LogInfoHistory.ToString());
+				exception.Data.Add(AdditionalExceptionDataKey, Report.LogInfoHistory.ToString());
 			}
 		}
 	}

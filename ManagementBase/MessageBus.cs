@@ -96,9 +96,9 @@ namespace ManagementBase
 		/// Resets each event to an empty delegate rather than null, so raising an event never needs
 		/// a null check.
 		/// </summary>
-		public static new void ClearEventDeleagates()
+		public static new void ClearEventDelegates()
 		{
-			MessageBusBase.ClearEventDeleagates();
+			MessageBusBase.ClearEventDelegates();
 			OnNewKartei = delegate { };
 			OnNewStammdaten = delegate { };
 			OnOperationStateChanged = delegate { };

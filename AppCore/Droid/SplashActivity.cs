@@ -10,7 +10,7 @@ namespace AppCore.Droid {
 		/// <summary>
 		/// Resource id of the lettering image shown above the logo.
 		/// </summary>
-		protected abstract int GetSchrifzugId();
+		protected abstract int GetSchriftzugId();
 		protected abstract int GetLogoId();
 		protected abstract System.Type GetMainActivityType();
 
@@ -31,7 +31,7 @@ namespace AppCore.Droid {
 
 			SetContentView(Resource.Layout.SplashScreen);
 			var schriftzug = FindViewById<ImageView>(Resource.Id.imageViewSchriftzug);
-			schriftzug.SetImageResource(GetSchrifzugId());
+			schriftzug.SetImageResource(GetSchriftzugId());
 
 			var logo = FindViewById<ImageView>(Resource.Id.imageViewLogo);
 			logo.SetImageResource(GetLogoId());

@@ -98,7 +98,7 @@ namespace AppCore.Map
         void StartFollowing()
         {
             Report.UIFlow(this, "StartFollowing");
-            StartFollowingNativ();
+            StartFollowingNative();
         }
 
         /// <summary>
@@ -113,7 +113,7 @@ namespace AppCore.Map
         /// <summary>
         /// Entfernt die markierung des Buttons 
         /// </summary>
-        void DeaktivateFollowing()
+        void DeactivateFollowing()
         {
             Activate = false;
         }
@@ -138,7 +138,7 @@ namespace AppCore.Map
         }
 
 
-        void StartFollowingNativ()
+        void StartFollowingNative()
         {
             // Resetting the last camera position keeps the first tick after starting from being
             // read as a user pan.
@@ -165,7 +165,7 @@ namespace AppCore.Map
             }
             else
             {
-                DeaktivateFollowing();
+                DeactivateFollowing();
             }
         }
 

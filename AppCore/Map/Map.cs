@@ -68,7 +68,7 @@ namespace AppCore.Map
         /// Below this zoom the camera listener switches to the normal map, at or above it to
         /// satellite.
         /// </summary>
-        readonly int sateliteZommlevel = 11;
+        readonly int satelliteZoomLevel = 11;
 
         public Map(PluginManager pluginManager, bool enableWeather = false)
         {
@@ -110,7 +110,7 @@ namespace AppCore.Map
 
             googleMap.CameraChange += cameraChange = (object sender, GoogleMap.CameraChangeEventArgs e) =>
             {
-                if (e.Position.Zoom < sateliteZommlevel)
+                if (e.Position.Zoom < satelliteZoomLevel)
                 {
                     if (googleMap.MapType != GoogleMap.MapTypeNormal) googleMap.MapType = GoogleMap.MapTypeNormal;
                 }

@@ -11,7 +11,7 @@ namespace Brilavia.Droid
     [Activity(Theme = "@android:style/Theme.NoTitleBar", MainLauncher = true, ConfigurationChanges = ConfigChanges.Orientation | ConfigChanges.ScreenSize )]
     public class SplashActivity : ManagementBase.Droid.SplashActivity {
 
-        protected override int GetSchrifzugId() => Resource.Drawable.pelrenia_schriftzug;
+        protected override int GetSchriftzugId() => Resource.Drawable.pelrenia_schriftzug;
 
         protected override int GetLogoId() => Resource.Drawable.pelrenia_logo;
 
