@@ -37,14 +37,14 @@ namespace AppCore
 			// Each hole becomes a separate Java list of LatLng, as AddHole expects.
 			foreach (List<Coordinate> hole in polygon.Holes)
 			{
-				Java.Util.ArrayList holiesM = new Java.Util.ArrayList();
+				Java.Util.ArrayList holeCoordinates = new Java.Util.ArrayList();
 
 				foreach (Coordinate coordinate in hole)
 				{
-					holiesM.Add(coordinate.ToAndroid());
+					holeCoordinates.Add(coordinate.ToAndroid());
 				}
 
-				pOptions.AddHole(holiesM);
+				pOptions.AddHole(holeCoordinates);
 			}
 
 			return pOptions;

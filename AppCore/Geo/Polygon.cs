@@ -40,11 +40,11 @@ namespace AppCore.Geo
 
 					var center = new Coordinate(minLatitude + ((maxLatitude - minLatitude) / 2.0), minLongitude + ((maxLongitude - minLongitude) / 2.0));
                     var corner = new Coordinate(minLatitude, minLongitude);
-					var corner2 = new Coordinate(maxLatitude, maxLongitude);
+					var oppositeCorner = new Coordinate(maxLatitude, maxLongitude);
 
 
                     //Breite und Höhe des BoundingBox wird in Metern angegeben.
-					boundingBox = new Box(center, checked((int)corner.DistanceTo(new Coordinate(maxLatitude, minLongitude))), checked((int)corner2.DistanceTo(new Coordinate(maxLatitude, minLongitude))));
+					boundingBox = new Box(center, checked((int)corner.DistanceTo(new Coordinate(maxLatitude, minLongitude))), checked((int)oppositeCorner.DistanceTo(new Coordinate(maxLatitude, minLongitude))));
                 }
 
                 return boundingBox;

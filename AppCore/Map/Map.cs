@@ -334,16 +334,16 @@ namespace AppCore.Map
 
         public void SetZoom(double extend)
         {
-            var zoom = googleMap.Projection.VisibleRegion.LatLngBounds.Center;
+            var center = googleMap.Projection.VisibleRegion.LatLngBounds.Center;
 
             // Meters converted to degrees; longitude is scaled by the cosine of latitude since
             // meridians converge.
-            var lonDelta = extend / (40075017 * Math.Cos(zoom.Latitude / 180 * Math.PI)) * 180;
+            var lonDelta = extend / (40075017 * Math.Cos(center.Latitude / 180 * Math.PI)) * 180;
             var latDelta = extend / 4.0075017E7 * 180;
 
             var mapBox = new LatLngBounds(
-                new LatLng(zoom.Latitude - latDelta, zoom.Longitude - lonDelta),
-                new LatLng(zoom.Latitude + latDelta, zoom.Longitude + lonDelta)
+                new LatLng(center.Latitude - latDelta, center.Longitude - lonDelta),
+                new LatLng(center.Latitude + latDelta, center.Longitude + lonDelta)
             );
 
             try
@@ -366,18 +366,18 @@ namespace AppCore.Map
         /// </summary>
         public double GetMinimumMapExtend()
         {
-            var southEast = googleMap.Projection.VisibleRegion.LatLngBounds.Southwest.Latitude;
-            var northEast = googleMap.Projection.VisibleRegion.LatLngBounds.Northeast.Latitude;
-            var southWest = googleMap.Projection.VisibleRegion.LatLngBounds.Southwest.Longitude;
-            var northWest = googleMap.Projection.VisibleRegion.LatLngBounds.Northeast.Longitude;
+            var south = googleMap.Projection.VisibleRegion.LatLngBounds.Southwest.Latitude;
+            var north = googleMap.Projection.VisibleRegion.LatLngBounds.Northeast.Latitude;
+            var west = googleMap.Projection.VisibleRegion.LatLngBounds.Southwest.Longitude;
+            var east = googleMap.Projection.VisibleRegion.LatLngBounds.Northeast.Longitude;
 
-            Coordinate mapSW = new Coordinate(southEast, southWest);
-            Coordinate mapSE = new Coordinate(southEast, northWest);
+            Coordinate mapSW = new Coordinate(south, west);
+            Coordinate mapSE = new Coordinate(south, east);
 
             double mapWidth = mapSW.DistanceTo(mapSE);
 
-            mapSW = new Coordinate(southEast, southWest);
-            mapSE = new Coordinate(northEast, southWest);
+            mapSW = new Coordinate(south, west);
+            mapSE = new Coordinate(north, west);
 
             double mapHeight = mapSW.DistanceTo(mapSE);
 

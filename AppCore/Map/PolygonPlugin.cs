@@ -140,10 +140,10 @@ namespace AppCore.Map
 				{
 					// Two markers per place: the pin icon itself and a separate name bitmap
 					// anchored far above it (anchor y 5.0), so the label floats over the pin.
-					var marker1 = googleMap.AddMarker(new MarkerOptions().SetPosition(place.Center.ToAndroid()).SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.pin_standort)));
-					markers.Add(marker1);
-					var marker2 = googleMap.AddMarker(new MarkerOptions().SetPosition(place.Center.ToAndroid()).SetTitle(place.Name).SetIcon(BitmapDescriptorFactory.FromBitmap(DrawSchlagNameBitmap(place.Name))).Anchor(0.5f, 5.0f));
-					markers.Add(marker2);
+					var pinMarker = googleMap.AddMarker(new MarkerOptions().SetPosition(place.Center.ToAndroid()).SetIcon(BitmapDescriptorFactory.FromResource(Resource.Drawable.pin_standort)));
+					markers.Add(pinMarker);
+					var nameMarker = googleMap.AddMarker(new MarkerOptions().SetPosition(place.Center.ToAndroid()).SetTitle(place.Name).SetIcon(BitmapDescriptorFactory.FromBitmap(DrawSchlagNameBitmap(place.Name))).Anchor(0.5f, 5.0f));
+					markers.Add(nameMarker);
 				}
 				else if (place.Polygon != null && place.Polygon.Coordinates != null && place.Polygon.Coordinates.Count > 0)
 				{
