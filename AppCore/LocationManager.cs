@@ -143,7 +143,7 @@ namespace AppCore
 					}
 
 					// Request code 1 is the value the activity's permission result handler sees.
-					context.RequestPermissions(Permissions, 1);
+					context.RequestPermissions(Permissions, Droid.MainActivity.RequestFineLocationId);
 				}
 			}
 		}

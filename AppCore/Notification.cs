@@ -35,15 +35,15 @@ namespace AppCore {
 			// Below API 24 the app name is set as the title explicitly; newer versions show it in
 			// the header. The label is read through the package manager, as a label from a string
 			// resource leaves NonLocalizedLabel null.
-			if ((int)Build.VERSION.SdkInt < 24) {
+			if (Build.VERSION.SdkInt < BuildVersionCodes.N) {
 				notification.SetContentTitle(context.PackageManager.GetApplicationLabel(appInfo));
 			}
 			// From API 26 sound and vibration come from the "standard" channel created in Init, so
 			// Init must run before the first Schedule.
-			if ((int)Build.VERSION.SdkInt >= 26) {
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.O) {
 				notification.SetChannelId("standard");
-			} else if ((int)Build.VERSION.SdkInt >= 23) {
-				notification.SetDefaults((NotificationDefaults)~0);
+			} else if (Build.VERSION.SdkInt >= BuildVersionCodes.M) {
+				notification.SetDefaults(NotificationDefaults.All);
 			} else {
 				notification.SetDefaults(NotificationDefaults.Lights);
 			}
@@ -54,7 +54,7 @@ namespace AppCore {
 
 			// Active notifications can only be queried from API 23; below that every call posts a
 			// new notification.
-			if ((int)Build.VERSION.SdkInt >= 23) {
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.M) {
 				var previousNotifications = NotificationManager.FromContext(SharedApp.Context).GetActiveNotifications();
 
 				// Matching is by the exact text stored in the notification extras, so two calls
@@ -71,7 +71,7 @@ namespace AppCore {
 					id = previousNotifications.FirstOrDefault(n => n.Notification.Extras.GetString(AndroidNotification.ExtraText) == msg).Id;
 				} else {
 					id = ++nextId;
-					if ((int)Build.VERSION.SdkInt >= 26) {
+					if (Build.VERSION.SdkInt >= BuildVersionCodes.O) {
 						// On API 26+ a new notification alerts through its high-importance
 						// channel, so the toast is shown only for updates.
 						showToast = false;
@@ -95,7 +95,7 @@ namespace AppCore {
 		}
 
 		public static void Init() {
-			if ((int)Build.VERSION.SdkInt >= 26) {
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.O) {
 				var standardChannel = new NotificationChannel("standard", Translate.Notification, NotificationImportance.High);
 				NotificationManager.FromContext(SharedApp.Context).CreateNotificationChannel(standardChannel);
 			}
@@ -109,7 +109,7 @@ namespace AppCore {
 		/// Has no effect below API 23, since active notifications cannot be read there.
 		/// </summary>
 		public static void Clear(string msg) {
-			if ((int)Build.VERSION.SdkInt >= 23) {
+			if (Build.VERSION.SdkInt >= BuildVersionCodes.M) {
 				var manager = NotificationManager.FromContext(SharedApp.Context);
 				var previousNotifications = manager.GetActiveNotifications();
 
@@ -128,7 +128,7 @@ namespace AppCore {
 
 			// API 31+ requires an explicit mutability flag on pending intents. UpdateCurrent puts the
 			// new link into a pending intent that already exists for this notification's id.
-			var flags = ((int)Build.VERSION.SdkInt >= 31 ? PendingIntentFlags.Immutable | PendingIntentFlags.OneShot : PendingIntentFlags.OneShot) | PendingIntentFlags.UpdateCurrent;
+			var flags = (Build.VERSION.SdkInt >= BuildVersionCodes.S ? PendingIntentFlags.Immutable | PendingIntentFlags.OneShot : PendingIntentFlags.OneShot) | PendingIntentFlags.UpdateCurrent;
 
 			var intent = new Intent(SharedApp.Context, SharedApp.CurrentActivity.GetType());
 			// The deep link travels as the "Open" extra for the activity to read when it starts.

@@ -201,7 +201,7 @@ namespace AppCore.Map
         {
             global::Android.Locations.LocationManager manager = map.Context.GetSystemService(Context.LocationService) as global::Android.Locations.LocationManager;
             // Only the "gps" provider counts; network location alone is reported as disabled.
-            if (manager.IsProviderEnabled("gps"))
+            if (manager.IsProviderEnabled(global::Android.Locations.LocationManager.GpsProvider))
                 return true;
 
             return false;

@@ -83,7 +83,7 @@ namespace AppCore.Map
 
         public bool IsMapFragmentDetached { get; private set; }
 
-        public bool HasLocationPermission => (int)Build.VERSION.SdkInt >= 23
+        public bool HasLocationPermission => Build.VERSION.SdkInt >= BuildVersionCodes.M
                        ? Context.CheckSelfPermission(Android.Manifest.Permission.AccessFineLocation) == Permission.Granted
                        : true;
 
