@@ -33,8 +33,7 @@ namespace AppCore
 		private static async Task StacktraceObservingRun(Func<Task> asyncAction, string stacktrace)
 		{
 			// If Forms is not ready, the action is dropped and only the stack trace is logged.
-			bool isFormsInitialized = await IsFormsInitialized();
-			if (isFormsInitialized)
+			if (await IsFormsInitialized())
 			{
 				await MobileRunOnUiThread(asyncAction, stacktrace);
 			}

@@ -37,8 +37,7 @@ namespace AppCore.Droid {
 			var height = metrics.HeightPixels / metrics.Ydpi;
 			var width = metrics.WidthPixels / metrics.Xdpi;
 
-			var displaySize = (float)Math.Sqrt(width * width + height * height);
-			return displaySize;
+			return (float)Math.Sqrt(width * width + height * height);
 		}
 
 		AndroidX.AppCompat.App.ActionBarDrawerToggle DrawerToggle;
@@ -58,7 +57,7 @@ namespace AppCore.Droid {
 			(SharedApp.Screen as AndroidScreen).MainActivity = this;
 			Report.UIFlow(this, "set MainActivity for AndroidScreen");
 
-			TabletDrawerLayout drawerLayout = FindViewById<TabletDrawerLayout>((int)Resource.Id.drawer_layout);
+			TabletDrawerLayout drawerLayout = FindViewById<TabletDrawerLayout>(Resource.Id.drawer_layout);
 
 			DrawerToggle = new AndroidX.AppCompat.App.ActionBarDrawerToggle(this, drawerLayout, 0, 0);
 			drawerLayout.AddDrawerListener(DrawerToggle);
@@ -166,7 +165,7 @@ namespace AppCore.Droid {
 				if (SharedApp.Screen.History.Count > 1) {
 					SharedApp.Screen.Form.OnBackPressed();
 				} else if (SharedApp.IsTablet) {
-					TabletDrawerLayout drawerLayout = FindViewById<TabletDrawerLayout>((int)Resource.Id.drawer_layout);
+					TabletDrawerLayout drawerLayout = FindViewById<TabletDrawerLayout>(Resource.Id.drawer_layout);
 					FrameLayout contentFrame = FindViewById<FrameLayout>(Resource.Id.content_frame);
 
 					if (isDrawerOpen) {
