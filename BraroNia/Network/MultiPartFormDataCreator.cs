@@ -19,16 +19,16 @@ namespace BraroNia.Network
         public static byte[] CreateFormData(Dictionary<string, string> postParameters, string boundary)
         { 
             Stream formDataStream = new MemoryStream();
-            bool needsCLRF = false;
+            bool needsCRLF = false;
 
             foreach (var param in postParameters)
             {
                 // Add a CRLF to allow multiple parameters to be added.
                 // Skip it on the first parameter, add it to subsequent parameters.
-                if (needsCLRF)
+                if (needsCRLF)
                     formDataStream.Write(encoding.GetBytes("\r\n"), 0, encoding.GetByteCount("\r\n"));
 
-                needsCLRF = true;
+                needsCRLF = true;
 
                 // Keys and values are not escaped, so a value containing the boundary line would
                 // break the body.
