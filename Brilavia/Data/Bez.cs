@@ -70,7 +70,7 @@ namespace Brilavia.Data
 			public const string TraechtigkeitsUntersuchungsErgebnis = "TU";
 			public const string UmsetzungArt = "UMSART";
 			public const string UmsetzungGrund = "UMSGRUND";
-			public const string Verabreichnungsform = "VERABFORM";
+			public const string Verabreichungsform = "VERABFORM";
 			public const string KalbVerbleib = "VERB";
 			public const string GeburtsVerlauf = "VERL";
 			public const string MedizinischerWirkstoff = "WIRKSTOFF";
