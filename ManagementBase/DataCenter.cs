@@ -73,7 +73,7 @@ namespace ManagementBase
 
     DataPersistenceBase DataPersistence;
 
-    Guid currentIntializationSession;
+    Guid currentInitializationSession;
     bool isManualRefreshRunning;
     static bool initialStammdatenLoaded;
 
@@ -131,10 +131,9 @@ namespace ManagementBase
               }
             });
 
-            var data = json;
             await Task.Run(() =>
             {
-              DataPersistence.StoreStammdaten(data);
+              DataPersistence.StoreStammdaten(json);
             });
 
             // Published only after persisting, so the in-memory data never gets ahead of what is
@@ -158,9 +157,9 @@ namespace ManagementBase
     async Task Activate(Backend backend)
     {
       // A new session id lets handlers from an earlier activation recognise they are stale.
-      currentIntializationSession = Guid.NewGuid();
+      currentInitializationSession = Guid.NewGuid();
 
-      Report.BusinessLogic(this, "activating ", backend.GetType().Name + " in session " + currentIntializationSession.ToString());
+      Report.BusinessLogic(this, "activating ", backend.GetType().Name + " in session " + currentInitializationSession.ToString());
 
       foreach (var b in Backends)
       {
@@ -207,7 +206,7 @@ namespace ManagementBase
       {
         // Copies the session id into a local so the handler compares against this activation, not
         // the field's later value.
-        var session = Guid.Parse(currentIntializationSession.ToString());
+        var session = currentInitializationSession;
 
         Report.BusinessLogic(this, "waiting for backend data in session " + session.ToString());
 
@@ -217,7 +216,7 @@ namespace ManagementBase
         {
           Report.BusinessLogic(this, "new stammdaten available for session " + session.ToString());
 
-          if (!IsInitCompleted && currentIntializationSession == session)
+          if (!IsInitCompleted && currentInitializationSession == session)
           {
             CheckInitializationComplete(data);
           }
@@ -278,7 +277,7 @@ namespace ManagementBase
     public void Reset()
     {
       // Guid.Empty invalidates every pending session handler from the last activation.
-      currentIntializationSession = Guid.Empty;
+      currentInitializationSession = Guid.Empty;
 
       if (ActiveBackend != null)
         ActiveBackend.Reset();
