@@ -29,24 +29,23 @@ namespace ManagementBase
         public async Task<string> DownloadFirstAsync(List<DataQueueElement> dataQueue)
         {
             // Throws on an empty list, so callers must check the count first.
-            var q = dataQueue.First();
-            var r = await Client.DownloadStringAsync(q.ChecksumMD5, q.ContentId);
-            return r;
+            var first = dataQueue.First();
+            return await Client.DownloadStringAsync(first.ChecksumMD5, first.ContentId);
         }
 
         public async Task ConfirmFirstAsync(List<DataQueueElement> dataQueue)
         {
-            var q = dataQueue.First();
-            await Client.SendStatusAsync(q.ChecksumMD5, q.ContentId, ContentStatus.Synchronized);
+            var first = dataQueue.First();
+            await Client.SendStatusAsync(first.ChecksumMD5, first.ContentId, ContentStatus.Synchronized);
         }
 
-        public async Task<string> DownloadAndConfirmAsync(DataQueueElement dataQueue)
+        public async Task<string> DownloadAndConfirmAsync(DataQueueElement element)
         {
             // Receipt is confirmed only after the download returned; a failed download leaves the
             // entry queued.
-            var r = await Client.DownloadStringAsync(dataQueue.ChecksumMD5, dataQueue.ContentId);
-            await Client.SendStatusAsync(dataQueue.ChecksumMD5, dataQueue.ContentId, ContentStatus.Synchronized);
-            return r;
+            var content = await Client.DownloadStringAsync(element.ChecksumMD5, element.ContentId);
+            await Client.SendStatusAsync(element.ChecksumMD5, element.ContentId, ContentStatus.Synchronized);
+            return content;
         }
 
         public async Task ConfirmAsync(List<DataQueueElement> dataQueue)

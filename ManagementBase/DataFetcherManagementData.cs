@@ -14,10 +14,8 @@ namespace ManagementBase
     {
       try
       {
-        var obj = await Task.Run(() => SharedManagementApp.Instance.ManagementDataDeserializer(
+        return await Task.Run(() => SharedManagementApp.Instance.ManagementDataDeserializer(
           data));
-
-        return obj;
       }
       catch (Exception)
       {

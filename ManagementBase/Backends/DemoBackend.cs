@@ -185,8 +185,7 @@ namespace ManagementBase.Backends
 
             try
             { 
-                var kartei = await extractKartei (ManagementDataStash.Data);
-                return kartei;
+                return await extractKartei (ManagementDataStash.Data);
             } catch (Exception e)
             {
                 e.Data ["Details"] = "Failed to load Kartei";

@@ -56,10 +56,9 @@ namespace ManagementBase.Droid
                     await TimeSpan.FromSeconds(2);
                 if (ManagementAppFeature.ShowDisclaimerOnStartUp)
                 {
-                    var result = await DisclaimerAcceptanceCheck();
                     // If the disclaimer is never accepted, the task never completes and no further
                     // screen is opened.
-                    if (result)
+                    if (await DisclaimerAcceptanceCheck())
                         StartActivity();
                 }
                 else
