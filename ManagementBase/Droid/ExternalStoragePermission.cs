@@ -15,7 +15,7 @@ namespace ManagementBase.Droid
         public static async Task<bool> Request()
         {
             // Below API 23, permissions are granted at install, so nothing is requested.
-            if ((int)Build.VERSION.SdkInt < 23)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.M)
                 return true;
 
             if (SharedApp.Context.CheckSelfPermission(permission) == Permission.Granted)
