@@ -117,13 +117,13 @@ namespace ManagementBase
             {
                 base.Fragment = value;
                 // Resume is hooked only when a fragment is actually set.
-                if (((Form)this).Fragment == null) return;
-        		((Form)this).Fragment.Resume += () =>
+                if (Fragment == null) return;
+        		Fragment.Resume += () =>
         		{
-				if (((Fragment)((Form)this).Fragment)?.View == null)
+				if (Fragment?.View == null)
 				return;
 				// The filler view is present once inflated, so it is added only once per view.
-				if (((Fragment)((Form)this).Fragment).View.FindViewById(Resource.Id.emptySpaceFiller) != null)
+				if (Fragment.View.FindViewById(Resource.Id.emptySpaceFiller) != null)
 				    return;
 				    AddEmptyView();
         			};
@@ -135,28 +135,28 @@ namespace ManagementBase
             // The empty hint belongs to the first tab only; other tabs hide it.
             if (this.OfType<TightGroup>().ToList().IndexOf(ActiveGroup) != 0)
             {
-                var view = ((Fragment)((Form)this).Fragment).View?.FindViewById<LinearLayout>(Resource.Id.empty);
+                var view = Fragment.View?.FindViewById<LinearLayout>(Resource.Id.empty);
                 if (view != null)
                 {
                     view.Visibility = ViewStates.Gone;
                 }
                 return;
             }
-            var emptyListView = ((Fragment)((Form)this).Fragment).View.FindViewById<LinearLayout>(Resource.Id.empty);
+            var emptyListView = Fragment.View.FindViewById<LinearLayout>(Resource.Id.empty);
 
-            var list = (ListView)(((Fragment)((Form)this).Fragment).View.FindViewById<ListView>(Resource.Id.formListContent));
+            var list = Fragment.View.FindViewById<ListView>(Resource.Id.formListContent);
             // The list shows the empty container automatically whenever it has no entries.
             list.EmptyView = emptyListView;
 
             // The hint is inflated once per view; coming back to the first tab finds it there.
             if (emptyListView.FindViewById(Resource.Id.emptySpaceFiller) == null)
             {
-                var view2 = View.Inflate(((Fragment)((Form)this).Fragment).Activity, Resource.Layout.EmptySpaceInRecentDocumentations, emptyListView) as LinearLayout;
-                view2.FindViewById<TextView>(Resource.Id.info_message).TextFormatted =
+                var inflated = View.Inflate(Fragment.Activity, Resource.Layout.EmptySpaceInRecentDocumentations, emptyListView) as LinearLayout;
+                inflated.FindViewById<TextView>(Resource.Id.info_message).TextFormatted =
                     new SpannableString(Translate.EsSindNochKeineDokumentationenVorhandenÜberTapAufKannEineNeueDokumentationAngelegtWerden);
             }
 
-            ((Fragment)((Form)this).Fragment).View.SetBackgroundColor(Android.Graphics.Color.White);
+            Fragment.View.SetBackgroundColor(Android.Graphics.Color.White);
         }
         protected override void PlatformSpecificConstructor()
         {
