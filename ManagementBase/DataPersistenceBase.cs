@@ -108,50 +108,50 @@ namespace ManagementBase
 
             foreach (var field in objType.GetFields())
             {
-                var aT = field.FieldType;
-                var fN = objName + "." + field.Name;
+                var memberType = field.FieldType;
+                var memberPath = objName + "." + field.Name;
                 // Only exact List<> types count; other collections and arrays are left alone.
-                if (aT.IsGenericType && aT.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                if (memberType.IsGenericType && memberType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
                 {
-                    var elem = field.GetValue(obj) as IList;
-                    if (elem == null)
+                    var list = field.GetValue(obj) as IList;
+                    if (list == null)
                     {
-                        field.SetValue(obj, Activator.CreateInstance(aT));
+                        field.SetValue(obj, Activator.CreateInstance(memberType));
                         result = true;
-                        AppCore.Report.UIFlow("CheckNullList", fN);
+                        AppCore.Report.UIFlow("CheckNullList", memberPath);
                         continue;
                     }
-                    for (var i = 0; i < elem.Count; i++)
-                        result = CheckNullList(elem[i], fN + $"[{i}]") || result;
+                    for (var i = 0; i < list.Count; i++)
+                        result = CheckNullList(list[i], memberPath + $"[{i}]") || result;
                 }
-                else if (aT.IsClass && aT.Namespace != "System")
+                else if (memberType.IsClass && memberType.Namespace != "System")
                 {
-                    var f = field.GetValue(obj);
-                    if (f != null) { result = CheckNullList(f, fN) || result; }
+                    var value = field.GetValue(obj);
+                    if (value != null) { result = CheckNullList(value, memberPath) || result; }
                 }
 
             }
             foreach (var property in objType.GetProperties())
             {
-                var aT = property.PropertyType;
-                var fN = objName + "." + property.Name;
-                if (aT.IsGenericType && aT.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
+                var memberType = property.PropertyType;
+                var memberPath = objName + "." + property.Name;
+                if (memberType.IsGenericType && memberType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>))
                 {
-                    var elem = property.GetValue(obj) as IList;
-                    if (elem == null)
+                    var list = property.GetValue(obj) as IList;
+                    if (list == null)
                     {
-                        property.SetValue(obj, Activator.CreateInstance(aT));
+                        property.SetValue(obj, Activator.CreateInstance(memberType));
                         result = true;
-                        AppCore.Report.UIFlow("CheckNullList", fN);
+                        AppCore.Report.UIFlow("CheckNullList", memberPath);
                         continue;
                     }
-                    for (int i = 0; i < elem.Count; i++)
-                        result = CheckNullList(elem[i], fN + $"[{i}]") || result;
+                    for (int i = 0; i < list.Count; i++)
+                        result = CheckNullList(list[i], memberPath + $"[{i}]") || result;
                 }
-                else if (aT.IsClass && aT.Namespace != "System")
+                else if (memberType.IsClass && memberType.Namespace != "System")
                 {
-                    var f = property.GetValue(obj);
-                    if (f != null) { result = CheckNullList(f, fN) || result; }
+                    var value = property.GetValue(obj);
+                    if (value != null) { result = CheckNullList(value, memberPath) || result; }
                 }
 
             }
