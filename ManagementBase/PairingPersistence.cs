@@ -9,7 +9,7 @@ namespace ManagementBase
 {
 	public class PairingPersistence : IPairingPersistence
 	{
-		readonly string accoutname = PasswordStoreBase.AppID + ".pairing";
+		readonly string accountname = PasswordStoreBase.AppID + ".pairing";
 
 		public PairingPersistence()
 		{
@@ -17,13 +17,13 @@ namespace ManagementBase
 
 		public void Store(Pairing pairing)
 		{
-			PasswordStore.SavePairingCredentials(accoutname, pairing);
+			PasswordStore.SavePairingCredentials(accountname, pairing);
 		}
 
 		public Pairing Restore()
 		{
 			// If nothing is in the password store yet, the method falls back to the older storage.
-			var result = PasswordStore.GetPairingCredentials(accoutname);
+			var result = PasswordStore.GetPairingCredentials(accountname);
 			if (result == null)
 			{
 				// Read legacy
@@ -39,7 +39,7 @@ namespace ManagementBase
 				// Migrates the pairing: it is saved in the password store first and deleted from
 				// the old storage only afterwards, so a failure in between leaves it stored in at
 				// least one place.
-				PasswordStore.SavePairingCredentials(accoutname, result);
+				PasswordStore.SavePairingCredentials(accountname, result);
 
 				// Remove old from old storage
 				simpleStorage.Delete("pairing");
@@ -51,7 +51,7 @@ namespace ManagementBase
 		{
 			get
 			{
-				if(PasswordStore.GetPairingCredentials(accoutname) != null)
+				if(PasswordStore.GetPairingCredentials(accountname) != null)
 				{
 					return true;
 				}
@@ -66,7 +66,7 @@ namespace ManagementBase
 		public void Clear()
 		{
 			// Clear new
-			PasswordStore.DeleteCredentials(accoutname);
+			PasswordStore.DeleteCredentials(accountname);
 			// Clear legacy
 			SimpleStorage.EditGroup("Kopplung").Delete("pairing");
 		}

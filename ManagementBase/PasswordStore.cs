@@ -10,7 +10,7 @@ namespace ManagementBase
     /// The initiand id becomes the account user name; password and initiator id go in the
     /// properties, stored under the service name.
     /// </summary>
-    public static void SavePairingCredentials(string accoutname, Pairing pairing)
+    public static void SavePairingCredentials(string accountname, Pairing pairing)
     {
       var properties = new System.Collections.Generic.Dictionary<string, string>();
       properties.Add("password", pairing.Password);
@@ -18,13 +18,13 @@ namespace ManagementBase
 
       var account = new Account(pairing.InitiandId.ToString(), properties);
       var store = CreateStore();
-      store.Save(account, accoutname);
+      store.Save(account, accountname);
     }
 
-    public static Pairing GetPairingCredentials(string accoutname)
+    public static Pairing GetPairingCredentials(string accountname)
     {
       var store = CreateStore();
-      var accounts = store.FindAccountsForService(accoutname);
+      var accounts = store.FindAccountsForService(accountname);
 
       // The first account with both password and initiator id wins; others are skipped. Indexing
       // the properties throws if a key is absent.
