@@ -135,7 +135,7 @@ namespace Brilavia
             stadien.AddRange(
                 Items
                 .Where(i => i is StadiumItem)
-                .Select(i => new StadiumInterval((i as StadiumItem).GetStatiumInterval(), (i.Data as TierListeForm.Stadium).Code))
+                .Select(i => new StadiumInterval((i as StadiumItem).GetStadiumInterval(), (i.Data as TierListeForm.Stadium).Code))
             );
 
             return stadien;

@@ -173,14 +173,14 @@ namespace ManagementBase
 			{
 				if (item is Form)
 				{
-					var innerFrom = item as Form;
+					var innerForm = item as Form;
 					PrepareDrawingText(fontSizeNormal, false);
-					DrawText(innerFrom.Name, 90);
+					DrawText(innerForm.Name, 90);
 					// Name sits at 90 px indent, its summary at 1500, the right half of the 3000
 					// px page.
-					DrawText(innerFrom.Summary, 1500);
+					DrawText(innerForm.Summary, 1500);
 
-					foreach (var subItem in innerFrom)
+					foreach (var subItem in innerForm)
 					{
 						PrepareDrawingText(fontSizeNormal, false);
 						if (subItem is HeadlineItem)

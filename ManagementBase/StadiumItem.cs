@@ -41,7 +41,7 @@ namespace ManagementBase
 		public StadiumItem(Stadium stadium)
 			: base(stadium.Name)
 		{
-			// The Stadium is kept in Data and read back by GetStatiumInterval.
+			// The Stadium is kept in Data and read back by GetStadiumInterval.
 			this.Data = stadium;
 
 			von = new NumberEntryItem("Tage von");
@@ -74,7 +74,7 @@ namespace ManagementBase
 		/// <summary>
 		/// Null bounds mean the field has no value.
 		/// </summary>
-		public StadiumInterval GetStatiumInterval()
+		public StadiumInterval GetStadiumInterval()
 		{
 			var i = new StadiumInterval
 			{

@@ -188,11 +188,11 @@ namespace ManagementBase
 		private void ShowItems(params FormItem[] items)
 		{
 			//remove old Items first
-			int iii = this.Items.Count;
+			int index = this.Items.Count;
 			// Runs backwards so removing items does not shift the indices still to be checked.
-			while (--iii >= 0)
+			while (--index >= 0)
 			{
-				FormItem i = this.Items[iii];
+				FormItem i = this.Items[index];
 				if (!items.Contains(i))
 				{
 					Remove(i);
