@@ -11,7 +11,7 @@ namespace ManagementBase {
 	public class HtmTable { /// struktur um einfache Tabellen in HTML zu "proggen"
 		private bool header;
 		private bool finished;
-		private bool[] rightAlign;
+		private bool[] leftAlign;
 		private int noColStyle;
 		public String tdMaxWidth = "5em";
 		private StringBuilder html = new StringBuilder (512);
@@ -21,7 +21,7 @@ namespace ManagementBase {
 		}
 
 		public void SetAlign(bool[] a) {
-			this.rightAlign = a;                                // default wenn nicht anders gesetzt
+			this.leftAlign = a;                                // default wenn nicht anders gesetzt
 		}
 
 		public void Init(string[] colStyle = null) { // Initialisierung, optional mit CSS artigen angaben für die Spalten
@@ -29,7 +29,7 @@ namespace ManagementBase {
 			this.finished = false;
 			// Alignment and column styles are reset, so a second Init numbers its col classes from
 			// 1 again.
-			this.rightAlign = null;
+			this.leftAlign = null;
 			this.noColStyle = 0;
 			this.html.Clear ();
 			this.html.Append ("<html>\n" +
@@ -62,9 +62,9 @@ namespace ManagementBase {
 		}
 
 		public void AppendRow(params object[] cells) {   // hängt eine weitere Zeile an
-			if (this.rightAlign == null) {
+			if (this.leftAlign == null) {
 				// An empty array means the type of each cell decides the alignment.
-				this.rightAlign = new bool[0];
+				this.leftAlign = new bool[0];
 			}
 			this.html.Append ("<tr>");
 			var col = 0;
@@ -102,7 +102,7 @@ namespace ManagementBase {
 					txt += "&nbsp;";
 				} else if (c is string) {
 					// Strings, dates and unknown types go left; int, short and double go right
-					// unless rightAlign says otherwise.
+					// unless leftAlign says otherwise.
 					alignL = true;
 					txt = HttpUtility.HtmlEncode(((string)c));
 				} else if (c is DateTime) {
@@ -116,10 +116,9 @@ namespace ManagementBase {
 					txt = c.ToString ();
 					alignL = true;
 				}
-				// An entry in rightAlign overrides the type-based choice; true means left-aligned
-				// here, despite the field name.
-				if (this.rightAlign.Length > col) {
-					alignL = this.rightAlign [col];
+				// An entry in leftAlign overrides the type-based choice; true means left-aligned.
+				if (this.leftAlign.Length > col) {
+					alignL = this.leftAlign [col];
 				}
 				class_extra += (alignL) ? " left" : " right";
 				if (!String.IsNullOrEmpty (col_style)) {
@@ -147,10 +146,10 @@ namespace ManagementBase {
 		}
 
 		public void AppendHeader(string text, int colspan = 0) { // erzeuge eine Überschrift, per default über die gesamte Tabelle
-			// Without a colspan the header spans as many columns as rightAlign has entries,
+			// Without a colspan the header spans as many columns as leftAlign has entries,
 			// falling back to 2.
-			if (colspan <= 0 && this.rightAlign != null) {
-				colspan = this.rightAlign.Length;
+			if (colspan <= 0 && this.leftAlign != null) {
+				colspan = this.leftAlign.Length;
 			}
 			if (colspan <= 0) {
 				colspan = 2;
