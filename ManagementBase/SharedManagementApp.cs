@@ -113,7 +113,7 @@ namespace ManagementBase
       if (FinishedDocumentations.Instance != null)
       {
         FinishedDocumentations.Instance.Clear();
-        SimpleStorage.EditGroup.Invoke("Zeiterfassung").Put("currentArbeitstag", "");
+        SimpleStorage.EditGroup("Zeiterfassung").Put("currentArbeitstag", "");
         ArbeitstagQueue?.Clear();
       }
 
@@ -230,7 +230,7 @@ namespace ManagementBase
 
     public override void Exit()
     {
-      SimpleStorage.EditGroup.Invoke("ManagementApp").Delete("session-id");
+      SimpleStorage.EditGroup("ManagementApp").Delete("session-id");
       base.Exit();
     }
 
