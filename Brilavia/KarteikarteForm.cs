@@ -20,7 +20,7 @@ namespace Brilavia
         public static SimpleStorage FilterStore => SimpleStorage.EditGroup("KarteiFilter");
         protected MultiSelectionItem firmSelection;
         List<SelectableItem> tierarten;
-        protected StadiumSelecttion stadien;
+        protected StadiumSelection stadien;
         public KarteikarteForm() : base("Tierkartei")
         {
             this.FormActionItems.Add(new ActionItem("Suche", ShowSearchResult) { Icon = AppIcon.search });
@@ -44,7 +44,7 @@ namespace Brilavia
                 tierarten.Add(i);
                 Add(i);
             }
-            stadien = new StadiumSelecttion();
+            stadien = new StadiumSelection();
             Add(stadien);
             OnRefresh = SharedManagementApp.Instance.DataCenter.ManuellRefresh;
         }

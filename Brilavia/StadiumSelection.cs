@@ -17,11 +17,11 @@ namespace Brilavia
     /// Stage filter whose choices are kept as JSON under the "stadien" key in FilterStore and
     /// restored in the next session.
     /// </summary>
-    public class StadiumSelecttion : SelectionDependingGroup
+    public class StadiumSelection : SelectionDependingGroup
     {
         private List<TierListeForm.StadiumInterval> initData;
 
-        public StadiumSelecttion() : base("Stadium")
+        public StadiumSelection() : base("Stadium")
         {
 
             // A missing or empty stored value leaves initData null, which means no filter was
