@@ -16,7 +16,7 @@ namespace Brilavia
 
         private SingleSelectionItem grund;
         private SingleSelectionItem spedition;
-        private TextItem kfzKennzeien;
+        private TextItem kfzKennzeichen;
         private DoubleEntryItem gewicht;
         private SingleSelectionItem mwst;
 
@@ -41,7 +41,7 @@ namespace Brilavia
             this.Add(spedition = CreateAdresseSelection("Spedition"));
 
             //Kennzeichen
-            this.Add(kfzKennzeien = new TextItem("KFZ-Kennzeichen", false));          
+            this.Add(kfzKennzeichen = new TextItem("KFZ-Kennzeichen", false));          
             
             AddSpacing();
             //Gewicht
@@ -89,7 +89,7 @@ namespace Brilavia
             }
             if (!string.IsNullOrEmpty(abg.KfzKennzeichen))
             {
-                kfzKennzeien.Value = (abg.KfzKennzeichen);
+                kfzKennzeichen.Value = abg.KfzKennzeichen;
             }
             if (abg.Gewicht.HasValue)
             {
@@ -127,7 +127,7 @@ namespace Brilavia
             {
                 doku.Id_Spedition = (int?)((spedition.CurrentSelection as FormItem).Data as Adresse)?.Id;
             }
-            doku.KfzKennzeichen = kfzKennzeien.Value;
+            doku.KfzKennzeichen = kfzKennzeichen.Value;
             if (gewicht.HasValue)
             {
                 doku.Gewicht = gewicht.Value;

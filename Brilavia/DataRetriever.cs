@@ -214,7 +214,7 @@ namespace Brilavia
 			return ManagementData.Bezeichner ?? new List<Bez> ();
 		}
 
-		public static List<Adresse> GetAddressen()
+		public static List<Adresse> GetAdressen()
 		{
 			return ManagementData.Adressen ?? new List<Adresse> ();
 		}

@@ -180,7 +180,7 @@ namespace Brilavia
 		protected static SingleSelectionItem CreateAdresseSelection(string name)
 		{
 			var list = SelectionOptionsCreator
-				.FromAdressen(DataRetriever.GetAddressen());
+				.FromAdressen(DataRetriever.GetAdressen());
 			return CreateSingleSelectionItem(name, list);
 		}
 

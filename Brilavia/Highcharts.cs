@@ -6,9 +6,9 @@ namespace Brilavia
 {
     public class Highcharts
     {
-        private List<HighcharsTimeSeries> series;
+        private List<HighchartsTimeSeries> series;
 
-        public Highcharts(List<HighcharsTimeSeries> series)
+        public Highcharts(List<HighchartsTimeSeries> series)
         {
             this.series = series;
         }
@@ -71,7 +71,7 @@ Highcharts.chart('container', {
         }
     }
 
-    public class HighcharsTimeSeries
+    public class HighchartsTimeSeries
     {
         public int Color
         {
@@ -88,7 +88,7 @@ Highcharts.chart('container', {
             get; set;
         }
         
-        public HighcharsTimeSeries(string name, int color, List<DateDoubleItem> items)
+        public HighchartsTimeSeries(string name, int color, List<DateDoubleItem> items)
         {
             Name = name;
             Color = color;

@@ -132,8 +132,8 @@ namespace Brilavia
 
 				ohrmarke.ValueChanged += UpdateOhrmarke;
 				totgeburt.SelectionChanged += UpdateSummary;
-				geschlecht.ValueChanged += UpdateGeschecht;
-				UpdateGeschecht(geschlecht.CurrentSelection);
+				geschlecht.ValueChanged += UpdateGeschlecht;
+				UpdateGeschlecht(geschlecht.CurrentSelection);
 			}
 
 			/// <summary>
@@ -154,9 +154,9 @@ namespace Brilavia
 				if (k.Id_Bez_Gsl != 0) {
 					// Unhooked while setting the stored sex so no new tag number is drawn and the
 					// loaded one is not overwritten.
-					geschlecht.ValueChanged -= UpdateGeschecht;
+					geschlecht.ValueChanged -= UpdateGeschlecht;
 					SetBezeichner(geschlecht, k.Id_Bez_Gsl);
-					geschlecht.ValueChanged += UpdateGeschecht;
+					geschlecht.ValueChanged += UpdateGeschlecht;
 				}
 
 				if (k.TotGeb) {
@@ -170,7 +170,7 @@ namespace Brilavia
 
 			}
 
-			private void UpdateGeschecht(SelectableItem item)
+			private void UpdateGeschlecht(SelectableItem item)
 			{
 				// The previous suggestion is returned before drawing another, so switching sex
 				// back and forth does not use up numbers.

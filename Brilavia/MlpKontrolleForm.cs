@@ -17,17 +17,17 @@ namespace Brilavia
             // Fat and protein are multiplied by 10, cells and urea divided by 10, so all fit one
             // axis: 4.1% fat plots as 41, and 250 cells as 25. Records without a date or value are
             // left out of a series.
-            List<HighcharsTimeSeries> data = new List<HighcharsTimeSeries>()
+            List<HighchartsTimeSeries> data = new List<HighchartsTimeSeries>()
             {
-                new HighcharsTimeSeries("Milch", 0xA4BE6C, mlp.Where(m => m.MilchMenge != null && m.Datum != null)
+                new HighchartsTimeSeries("Milch", 0xA4BE6C, mlp.Where(m => m.MilchMenge != null && m.Datum != null)
                     .Select(m => new DateDoubleItem(m.Datum.Value, (double)m.MilchMenge.Value)).ToList()),
-                new HighcharsTimeSeries("Fett (*10)", 0xC6A81B, mlp.Where(m => m.FettPro != null && m.Datum != null)
+                new HighchartsTimeSeries("Fett (*10)", 0xC6A81B, mlp.Where(m => m.FettPro != null && m.Datum != null)
                     .Select(m => new DateDoubleItem(m.Datum.Value, 10.0 * (double)m.FettPro.Value)).ToList()),
-                new HighcharsTimeSeries("Eiweiß (*10)", 0xE27036, mlp.Where(m => m.EiwPro != null && m.Datum != null)
+                new HighchartsTimeSeries("Eiweiß (*10)", 0xE27036, mlp.Where(m => m.EiwPro != null && m.Datum != null)
                     .Select(m => new DateDoubleItem(m.Datum.Value, 10.0 * (double)m.EiwPro.Value)).ToList()),
-                new HighcharsTimeSeries("Zellen (/10)", 0x81A4BC, mlp.Where(m => m.Zellen != null && m.Datum != null)
+                new HighchartsTimeSeries("Zellen (/10)", 0x81A4BC, mlp.Where(m => m.Zellen != null && m.Datum != null)
                     .Select(m => new DateDoubleItem(m.Datum.Value, 0.1 * m.Zellen.Value)).ToList()),
-                new HighcharsTimeSeries("Harnstoff (/10)", 0x109999, mlp.Where(m => m.Harnstoff != null && m.Datum != null)
+                new HighchartsTimeSeries("Harnstoff (/10)", 0x109999, mlp.Where(m => m.Harnstoff != null && m.Datum != null)
                     .Select(m => new DateDoubleItem(m.Datum.Value, 0.1 * m.Harnstoff.Value)).ToList())
             };
             Highcharts chart = new Highcharts(data);

@@ -54,7 +54,7 @@ namespace Brilavia
 
             if (ident.Id_Zuechter.HasValue)
             {
-                var zuechter = DataRetriever.GetAddressen().Find(a => a.Id == ident.Id_Zuechter);
+                var zuechter = DataRetriever.GetAdressen().Find(a => a.Id == ident.Id_Zuechter);
                 if (zuechter != null) Add(new LabelItem("Züchter", zuechter.Name));
             }
 
