@@ -29,14 +29,14 @@ namespace Brilavia
             {
                 AddHeadline("Medikamente");
                 // The flag puts spacing between medications only, not before the first one.
-                bool first = false;
+                bool notFirst = false;
                 foreach (Brilavia.Data.TierBehMed med in beh.Medikamente)
                 {
-                    if (first)
+                    if (notFirst)
                     {
                         AddSpacing();
                     }
-                    else first = true;
+                    else notFirst = true;
                     // A null result means no unit or administration route is shown, but the code
                     // text still is.
                     Brilavia.Data.Med medikament = DataRetriever.GetMedikament(med.Id_Bez_Med);

@@ -52,7 +52,7 @@ namespace Brilavia
 
             Add(rindSortDirSelection);
 
-            rindSortDirSelection.ValueChanged += (sj) => DataRetriever.RindSortDesc = (bool)sj.Data;
+            rindSortDirSelection.ValueChanged += (s) => DataRetriever.RindSortDesc = (bool)s.Data;
 
             entries = new List<SelectableItem>();
             entries.Add(new SelectableItem("Futtergruppe", DataRetriever.RinderGruppen.Futtergruppe.ToString()));

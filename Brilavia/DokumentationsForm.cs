@@ -190,10 +190,10 @@ namespace Brilavia
 			{
 				if (e.Data != null)
 				{
-					var bez = e.Data as Adresse;
-					if (bez.Id == id)
+					var adresse = e.Data as Adresse;
+					if (adresse.Id == id)
 					{
-						item.Select(bez);
+						item.Select(adresse);
 						break;
 					}
 				}

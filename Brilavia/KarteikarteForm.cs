@@ -31,12 +31,12 @@ namespace Brilavia
             tierarten = new List<SelectableItem>();
             // Deselected ids are stored, not selected ones, so a species added later starts out
             // selected.
-            var kareiTiearten = FilterStore.Get<List<int>>("deselect-tierart");
+            var deselectedTierarten = FilterStore.Get<List<int>>("deselect-tierart");
             foreach (Data.BezCodeset code in DataRetriever.GetBezeichnerCodesets("TIERART")
                 .Where(bz => bz.Code != "B"))
             {   
                 SelectableItem i = new SelectableItem(code.Lang, code.Id_Bez);
-                i.Selected = kareiTiearten == null || !kareiTiearten.Contains(code.Id_Bez);
+                i.Selected = deselectedTierarten == null || !deselectedTierarten.Contains(code.Id_Bez);
                 // Each change rewrites the whole deselected list from the current state of all
                 // species items.
                 i.SelectionChanged +=  it =>
@@ -75,11 +75,11 @@ namespace Brilavia
         /// </summary>
         private void ShowSearchResult()
         {
-            var tiearten = tierarten
+            var selectedTierarten = tierarten
                  .Where(i => i.Selected)
                  .Select(i => (int)i.Data);
                 
-            Open(new TierListeForm(stadien.GetFilter(), tiearten.ToList(),
+            Open(new TierListeForm(stadien.GetFilter(), selectedTierarten.ToList(),
                 this.firmSelection.CurrentSelection.Select(i => (i.Data as Betrieb).Id).ToList()));
         }
     }

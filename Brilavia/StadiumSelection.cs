@@ -65,11 +65,11 @@ namespace Brilavia
             codes.Kurz = "os";
             codes.Lang = "ohne Stadium";
             codes.Id_Bez = 0;
-            var item2 = new SelectableItem(codes.Lang, SelectableItem.SelectionStyle.Single);
-            item2.Data = new TierListeForm.Stadium(codes.Kurz, codes.Lang, codes);
-            item2.Selected = initData == null || initData.Find(s => s.Code.Id_Bez == codes.Id_Bez) != null;
-            item2.LongSummary = true;
-            this.Chooser.Add(item2);
+            var ohneStadiumItem = new SelectableItem(codes.Lang, SelectableItem.SelectionStyle.Single);
+            ohneStadiumItem.Data = new TierListeForm.Stadium(codes.Kurz, codes.Lang, codes);
+            ohneStadiumItem.Selected = initData == null || initData.Find(s => s.Code.Id_Bez == codes.Id_Bez) != null;
+            ohneStadiumItem.LongSummary = true;
+            this.Chooser.Add(ohneStadiumItem);
 
             // Leaving the chooser rebuilds the entries and writes the whole filter back.
             Chooser.Exit += UpdateEntriesAndSave;
