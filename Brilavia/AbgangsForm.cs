@@ -125,7 +125,7 @@ namespace Brilavia
             // selection does not produce an id.
             if (SelectionDataIsValid<Adresse>(spedition))
             {
-                doku.Id_Spedition = (int?)((spedition.CurrentSelection as FormItem).Data as Adresse)?.Id;
+                doku.Id_Spedition = (spedition.CurrentSelection.Data as Adresse)?.Id;
             }
             doku.KfzKennzeichen = kfzKennzeichen.Value;
             if (gewicht.HasValue)

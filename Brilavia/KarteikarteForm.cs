@@ -55,7 +55,7 @@ namespace Brilavia
             // With nothing stored, every farm starts selected.
             var deselected = store.Get<List<int>>("deselected-names") ?? new List<int>();
             var items = DataRetriever.GetFirms()
-                 .Select(b => (SelectableItem)new SelectableItem(b.Name, b) { Selected = !deselected.Contains(b.Id) });
+                 .Select(b => new SelectableItem(b.Name, b) { Selected = !deselected.Contains(b.Id) });
 
             // The label is singular only when there is exactly one farm.
             var selection = new MultiSelectionItem(GetFirms().Count == 1 ? "Betrieb" : "Betriebe", items, true)

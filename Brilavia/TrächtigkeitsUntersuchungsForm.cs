@@ -21,7 +21,7 @@ namespace Brilavia
             Add(ergebnis = CreateBezeichnerSelection("Ergebnis", "TU"));
             AddSpacing();
             Add(woche = new NumberEntryItem("Trächtigkeitswoche"));
-            Add(verkalbt = new SelectableItem("Verkalbt", ((object)false), SelectableItem.SelectionStyle.Checkbox));
+            Add(verkalbt = new SelectableItem("Verkalbt", false, SelectableItem.SelectionStyle.Checkbox));
             AddTechnikerAndKommentar();
 
             AddDeleteAction();
