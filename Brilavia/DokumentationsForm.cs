@@ -180,7 +180,7 @@ namespace Brilavia
 		protected static SingleSelectionItem CreateAdresseSelection(string name)
 		{
 			var list = SelectionOptionsCreator
-				.FromAdressen(DataRetriever.GetAddressen());
+				.FromAdressen(DataRetriever.GetAdressen());
 			return CreateSingleSelectionItem(name, list);
 		}
 
@@ -190,10 +190,10 @@ namespace Brilavia
 			{
 				if (e.Data != null)
 				{
-					var bez = e.Data as Adresse;
-					if (bez.Id == id)
+					var adresse = e.Data as Adresse;
+					if (adresse.Id == id)
 					{
-						item.Select(bez);
+						item.Select(adresse);
 						break;
 					}
 				}

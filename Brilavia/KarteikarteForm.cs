@@ -20,7 +20,7 @@ namespace Brilavia
         public static SimpleStorage FilterStore => SimpleStorage.EditGroup("KarteiFilter");
         protected MultiSelectionItem firmSelection;
         List<SelectableItem> tierarten;
-        protected StadiumSelecttion stadien;
+        protected StadiumSelection stadien;
         public KarteikarteForm() : base("Tierkartei")
         {
             this.FormActionItems.Add(new ActionItem("Suche", ShowSearchResult) { Icon = AppIcon.search });
@@ -31,12 +31,12 @@ namespace Brilavia
             tierarten = new List<SelectableItem>();
             // Deselected ids are stored, not selected ones, so a species added later starts out
             // selected.
-            var kareiTiearten = FilterStore.Get<List<int>>("deselect-tierart");
+            var deselectedTierarten = FilterStore.Get<List<int>>("deselect-tierart");
             foreach (Data.BezCodeset code in DataRetriever.GetBezeichnerCodesets("TIERART")
                 .Where(bz => bz.Code != "B"))
             {   
                 SelectableItem i = new SelectableItem(code.Lang, code.Id_Bez);
-                i.Selected = kareiTiearten == null || !kareiTiearten.Contains(code.Id_Bez);
+                i.Selected = deselectedTierarten == null || !deselectedTierarten.Contains(code.Id_Bez);
                 // Each change rewrites the whole deselected list from the current state of all
                 // species items.
                 i.SelectionChanged +=  it =>
@@ -44,7 +44,7 @@ namespace Brilavia
                 tierarten.Add(i);
                 Add(i);
             }
-            stadien = new StadiumSelecttion();
+            stadien = new StadiumSelection();
             Add(stadien);
             OnRefresh = SharedManagementApp.Instance.DataCenter.ManuellRefresh;
         }
@@ -55,7 +55,7 @@ namespace Brilavia
             // With nothing stored, every farm starts selected.
             var deselected = store.Get<List<int>>("deselected-names") ?? new List<int>();
             var items = DataRetriever.GetFirms()
-                 .Select(b => (SelectableItem)new SelectableItem(b.Name, b) { Selected = !deselected.Contains(b.Id) });
+                 .Select(b => new SelectableItem(b.Name, b) { Selected = !deselected.Contains(b.Id) });
 
             // The label is singular only when there is exactly one farm.
             var selection = new MultiSelectionItem(GetFirms().Count == 1 ? "Betrieb" : "Betriebe", items, true)
@@ -75,11 +75,11 @@ namespace Brilavia
         /// </summary>
         private void ShowSearchResult()
         {
-            var tiearten = tierarten
+            var selectedTierarten = tierarten
                  .Where(i => i.Selected)
                  .Select(i => (int)i.Data);
                 
-            Open(new TierListeForm(stadien.GetFilter(), tiearten.ToList(),
+            Open(new TierListeForm(stadien.GetFilter(), selectedTierarten.ToList(),
                 this.firmSelection.CurrentSelection.Select(i => (i.Data as Betrieb).Id).ToList()));
         }
     }
