@@ -14,7 +14,7 @@ namespace ManagementBase
         public BackendSettings (string editGroupKey)
         {
             this.editGroupKey = editGroupKey;
-            this.storage = SimpleStorage.EditGroup.Invoke (editGroupKey);
+            this.storage = SimpleStorage.EditGroup (editGroupKey);
         }
 
         public bool IsActive {

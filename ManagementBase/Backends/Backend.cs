@@ -45,7 +45,7 @@ namespace ManagementBase.Backends
         /// drops this timestamp.
         /// </summary>
         public Action<ManagementDataBase> NewStammdatenAvailable = a => {
-            var storage = PerpetualEngine.Storage.SimpleStorage.EditGroup.Invoke ("backend");
+            var storage = PerpetualEngine.Storage.SimpleStorage.EditGroup ("backend");
             storage.Put ("last_stammdaten_update", System.DateTime.Now);
         };
 
@@ -86,7 +86,7 @@ namespace ManagementBase.Backends
         /// </summary>
         public DateTime LastStammdatenUpdate {
             get {
-                var storage = PerpetualEngine.Storage.SimpleStorage.EditGroup.Invoke ("backend");
+                var storage = PerpetualEngine.Storage.SimpleStorage.EditGroup ("backend");
                 return storage.Get<DateTime> ("last_stammdaten_update");
             }
         }
