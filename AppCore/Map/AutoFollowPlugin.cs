@@ -42,9 +42,9 @@ namespace AppCore.Map
             followingTimer.Repeat(TimeSpan.FromSeconds(5), UpdateFollowing, true);
         }
 
-        public override void MapHided()
+        public override void MapHidden()
         {
-            base.MapHided();
+            base.MapHidden();
             if(followingTimer != null)
             {
                 followingTimer.Clear();

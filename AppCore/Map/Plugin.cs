@@ -53,7 +53,7 @@ namespace AppCore.Map
         }
         protected virtual void Initialized() { }
         public virtual void MapShown() { }
-        public virtual void MapHided() { }
+        public virtual void MapHidden() { }
 
         public Plugin(InfoArea infoField = null)
         {

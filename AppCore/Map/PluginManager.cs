@@ -58,7 +58,7 @@ namespace AppCore.Map
             map.Hide += () =>
             {
                 foreach (var plugin in plugins)
-                    plugin.MapHided();
+                    plugin.MapHidden();
             };
         }
 
