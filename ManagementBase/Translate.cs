@@ -63,7 +63,7 @@ namespace ManagementBase
         public static string DemodatenWurdenGeladen { get; private set; }
         public static string DemoStarten { get; private set; }
         public static string DerImportNeuHeruntergeladenerStammdatenIstFehlgeschlagen { get; private set; }
-        public static string DocumentationCouldNotBeOpend { get; private set; }
+        public static string DocumentationCouldNotBeOpened { get; private set; }
         public static string Dokumentationen { get; private set; }
         public static string DownloadFehler { get; private set; }
         public static string DownloadFertiggestellt { get; private set; }

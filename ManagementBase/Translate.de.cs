@@ -36,7 +36,7 @@ namespace ManagementBase
             DemodatenWurdenGeladen = "Demodaten wurden geladen";
             DemoStarten = "Demo starten";
             DerImportNeuHeruntergeladenerStammdatenIstFehlgeschlagen = "Der Import neu heruntergeladener Stammdaten ist fehlgeschlagen.";
-            DocumentationCouldNotBeOpend = "Die Dokumentation konnte nicht geöffnet werden.";
+            DocumentationCouldNotBeOpened = "Die Dokumentation konnte nicht geöffnet werden.";
             Dokumentationen = "Dokumentationen";
             DownloadFehler = "Fehler beim Herunterladen";
             DownloadFertiggestellt = "Download abgeschlossen";
